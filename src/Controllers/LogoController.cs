@@ -14,7 +14,7 @@ namespace Project_Website.Controllers
         SystemDBContext _DBContext = new SystemDBContext();
         Lib l = new Lib();
 
-        [Route("principals/")]
+        [AttributeRouting.Web.Mvc.Route("principals/")]
         public ActionResult Index(int? page)
         {
             // All non-deleted logos are loaded, newest ID first, before paging.

@@ -13,7 +13,7 @@ namespace Project_Website.Controllers
         SystemDBContext _DBContext = new SystemDBContext();
         Lib l = new Lib();
 
-        [Route("lookbook/")]
+        [AttributeRouting.Web.Mvc.Route("lookbook/")]
         public ActionResult Index(int? page)
         {
             try
@@ -28,7 +28,7 @@ namespace Project_Website.Controllers
                 return RedirectToAction("Not_Found", "Page");
             }
         }
-        [Route("lookbook/{alias}/")]
+        [AttributeRouting.Web.Mvc.Route("lookbook/{alias}/")]
         public ActionResult Detail(string alias)
         {
             var info = _DBContext.Tin_Tucs.FirstOrDefault(o => o.Slug_vn == alias);
@@ -48,7 +48,7 @@ namespace Project_Website.Controllers
                 }
             }
         }
-        [Route("gallery/")]
+        [AttributeRouting.Web.Mvc.Route("gallery/")]
         public ActionResult Gallery()
         {
             try

@@ -14,7 +14,7 @@ namespace Project_Website.Controllers
         SystemDBContext _DBContext = new SystemDBContext();
         Lib l = new Lib();
 
-        [Route("our-services/")]
+        [AttributeRouting.Web.Mvc.Route("our-services/")]
         public ActionResult Services(int? page)
         {
             // The listing keeps items whose Code contains MN00012 and drops any containing
@@ -28,7 +28,7 @@ namespace Project_Website.Controllers
             return View(services.ToPagedList(pageNumber, pageSize));
         }
 
-        [Route("our-services/{category_name}/")]
+        [AttributeRouting.Web.Mvc.Route("our-services/{category_name}/")]
         public ActionResult Categories(int? page,string category_name)
         {
             var thumuc = _DBContext.Danh_Mucs.FirstOrDefault(o => o.Slug_vn == category_name);
@@ -43,7 +43,7 @@ namespace Project_Website.Controllers
             return View(services.ToPagedList(pageNumber, pageSize));
         }
 
-        [Route("our-services/{category_name}/{alias}/")]
+        [AttributeRouting.Web.Mvc.Route("our-services/{category_name}/{alias}/")]
         public ActionResult Detail_Services(string alias)
         {
             // Only alias selects the item. The category_name segment of the route plays no part in

@@ -1,0 +1,44 @@
+using System.Net;
+using System.Text.Json;
+
+/// <summary>A browser session on the running site (scripts/test.sh starts it): cookies kept, redirects not followed.</summary>
+public class Site
+{
+    public static readonly string Address = Environment.GetEnvironmentVariable("SITE_ADDRESS") ?? "http://127.0.0.1:8080";
+    public readonly HttpClient Client;
+
+    public Site()
+    {
+        var handler = new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false };
+        Client = new HttpClient(handler) { BaseAddress = new Uri(Address) };
+    }
+
+    public static Site Admin()
+    {
+        var site = new Site();
+        var r = site.Post("/Admin/Login", ("txt_taikhoan", "admin@shop.example"), ("txt_matkhau", "admin123"));
+        Assert.Equal("/Admin/Index", r.Headers.Location?.OriginalString);
+        return site;
+    }
+
+    public HttpResponseMessage Get(string path) => Client.GetAsync(path).Result;
+
+    public string Page(string path)
+    {
+        var r = Get(path);
+        Assert.Equal(HttpStatusCode.OK, r.StatusCode);
+        return r.Content.ReadAsStringAsync().Result;
+    }
+
+    public HttpResponseMessage Post(string path, params (string, string)[] fields) =>
+        Client.PostAsync(path, new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2)))).Result;
+
+    public JsonElement Json(string path, params (string, string)[] fields)
+    {
+        var r = Post(path, fields);
+        Assert.Equal(HttpStatusCode.OK, r.StatusCode);
+        return JsonDocument.Parse(r.Content.ReadAsStringAsync().Result).RootElement;
+    }
+
+    public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+}
