@@ -1,6 +1,8 @@
 using System.Net;
 using System.Text.Json;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>A browser session on the running site (scripts/test.sh starts it): cookies kept, redirects not followed.</summary>
 public class Site
 {

@@ -35,7 +35,7 @@ namespace Project_Website.Controllers
                 _DBContext.Contacts.Add(contact);
                 _DBContext.SaveChanges();
 
-                return RedirectToAction("Message", "Home");
+                return RedirectToAction("Message", "Contact");
             }
             return View();
         }

@@ -163,14 +163,6 @@ namespace Project_Website.Controllers
 
                 Directory.CreateDirectory(tieldPath);
 
-                var sid = WindowsIdentity.GetCurrent().User;
-                IdentityReference sidref = sid.Translate(typeof(NTAccount));
-                DirectoryInfo dInfo = new DirectoryInfo(tieldPath);
-                DirectorySecurity dSecurity = dInfo.GetAccessControl();
-                dSecurity.AddAccessRule(new FileSystemAccessRule(sidref, FileSystemRights.Modify, AccessControlType.Allow));
-                dInfo.SetAccessControl(dSecurity);
-                Directory.CreateDirectory(tieldPath);
-
             }
 
             if (ModelState.IsValid)
@@ -434,14 +426,6 @@ namespace Project_Website.Controllers
                 if (!Directory.Exists(checkpath))
                 {
 
-                    Directory.CreateDirectory(checkpath);
-
-                    var sid = WindowsIdentity.GetCurrent().User;
-                    IdentityReference sidref = sid.Translate(typeof(NTAccount));
-                    DirectoryInfo dInfo = new DirectoryInfo(checkpath);
-                    DirectorySecurity dSecurity = dInfo.GetAccessControl();
-                    dSecurity.AddAccessRule(new FileSystemAccessRule(sidref, FileSystemRights.Modify, AccessControlType.Allow));
-                    dInfo.SetAccessControl(dSecurity);
                     Directory.CreateDirectory(checkpath);
 
                     foreach (string file in Request.Files)

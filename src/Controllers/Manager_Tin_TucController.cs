@@ -385,20 +385,6 @@ namespace Project_Website.Controllers
                 if (Directory.Exists(photoPath) == false)
                 {
                     Directory.CreateDirectory(photoPath);
-                    // Get the SecurityIdentifier of the current user.
-                    SecurityIdentifier sid = WindowsIdentity.GetCurrent().User;
-
-                    //convert to IdentityReference
-                    IdentityReference reference = sid.Translate(typeof(NTAccount));
-
-                    // define access rule
-
-                    DirectoryInfo dirInfo = new DirectoryInfo(photoPath);
-                    DirectorySecurity dSecurity = dirInfo.GetAccessControl();
-                    dSecurity.AddAccessRule(new FileSystemAccessRule(reference, FileSystemRights.Modify, AccessControlType.Allow));
-                    dirInfo.SetAccessControl(dSecurity);
-
-                    Directory.CreateDirectory(photoPath);
 
                     foreach (string file in Request.Files)
                     {
