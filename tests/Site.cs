@@ -19,7 +19,7 @@ public class Site
     {
         var site = new Site();
         var r = site.Post("/Admin/Login", ("txt_taikhoan", "admin@shop.example"), ("txt_matkhau", "admin123"));
-        Assert.Equal("/Admin/Index", r.Headers.Location?.OriginalString);
+        Assert.Equal("/Admin", r.Headers.Location?.OriginalString);
         return site;
     }
 
@@ -34,6 +34,23 @@ public class Site
 
     public HttpResponseMessage Post(string path, params (string, string)[] fields) =>
         Client.PostAsync(path, new FormUrlEncodedContent(fields.Select(f => new KeyValuePair<string, string>(f.Item1, f.Item2)))).Result;
+
+    /// <summary>A multipart form POST with one file (field "file") beside the text fields, names quoted as browsers send them.</summary>
+    public HttpResponseMessage Upload(string path, byte[] file, string fileName, params (string, string)[] fields)
+    {
+        var form = new MultipartFormDataContent();
+        foreach (var (name, value) in fields)
+        {
+            var text = new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(value));
+            text.Headers.ContentDisposition = new("form-data") { Name = "\"" + name + "\"" };
+            form.Add(text);
+        }
+        var part = new ByteArrayContent(file);
+        part.Headers.ContentDisposition = new("form-data") { Name = "\"file\"", FileName = "\"" + fileName + "\"" };
+        part.Headers.ContentType = new("image/png");
+        form.Add(part);
+        return Client.PostAsync(path, form).Result;
+    }
 
     public JsonElement Json(string path, params (string, string)[] fields)
     {
