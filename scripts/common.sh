@@ -28,7 +28,7 @@ wait_port() {
 
 start_all() {
     stop_all
-    mkdir -p "$RUN/mail" "$ROOT/src/Content/log"
+    mkdir -p "$RUN" "$ROOT/src/Content/log"
     rm -f "$RUN/shop.sqlite"
     grep -q "mail.shop.example" /etc/hosts || echo "127.0.0.1 mail.shop.example" >>/etc/hosts
     dotnet "$ROOT/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll" --port 14330 --db "$RUN/shop.sqlite" \
