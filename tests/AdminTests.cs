@@ -3,33 +3,12 @@ using System.Text.RegularExpressions;
 
 public class AdminTests
 {
-    // The page's text with entities decoded (Razor writes à, ô ... as &#224;, &#244;).
-    static string Text(Site s, string path) => WebUtility.HtmlDecode(s.Page(path));
-
-    // Every page of a paged list, one after the other.
-    static string AllPages(Site s, string path)
-    {
-        var all = "";
-        for (int p = 1; ; p++)
-        {
-            var html = s.Page(path + "?page=" + p);
-            all += html;
-            if (!html.Contains("page=" + (p + 1) + "\"")) return WebUtility.HtmlDecode(all);
-        }
-    }
-
     static int Count(Site s, string id) =>
         int.Parse(Regex.Match(s.Page("/Admin/Index"), "id=\"" + id + "\">(\\d+)<").Groups[1].Value);
 
     // ID of the list row (checkbox first) whose next cell is text.
     static string RowId(string html, string text) =>
         Regex.Match(html, "name=\"select_item\" value=\"(\\d+)\" /></td>\\s*<td>" + Regex.Escape(text) + "</td>").Groups[1].Value;
-
-    static void AssertRedirect(HttpResponseMessage r, string to)
-    {
-        Assert.Equal(HttpStatusCode.Found, r.StatusCode);
-        Assert.Equal(to, r.Headers.Location?.OriginalString);
-    }
 
     [Fact]
     public void Login_errors_logout_and_session()
@@ -42,22 +21,22 @@ public class AdminTests
         var empty = WebUtility.HtmlDecode(s.Post("/Admin/Login", ("txt_taikhoan", ""), ("txt_matkhau", "")).Content.ReadAsStringAsync().Result);
         Assert.Contains("Nhập email", empty);
         Assert.Contains("Nhập password", empty);
-        AssertRedirect(s.Get("/Admin/Index"), "/Admin/Login");
+        Site.AssertRedirect(s.Get("/Admin/Index"), "/Admin/Login");
 
         var admin = Site.Admin();
-        var home = Text(admin, "/Admin/Index");
+        var home = admin.Text("/Admin/Index");
         Assert.Contains("User: ", home);
         Assert.Contains("id=\"ordermoi\"", home);
-        AssertRedirect(admin.Get("/Admin/Logout"), "/");
-        AssertRedirect(admin.Get("/Admin/Index"), "/Admin/Login");
-        AssertRedirect(admin.Get("/Quan_Tri"), "/Admin/Login");
+        Site.AssertRedirect(admin.Get("/Admin/Logout"), "/");
+        Site.AssertRedirect(admin.Get("/Admin/Index"), "/Admin/Login");
+        Site.AssertRedirect(admin.Get("/Quan_Tri"), "/Admin/Login");
     }
 
     [Fact]
     public void Account_create_gets_next_code_and_edit_shows_password()
     {
         var admin = Site.Admin();
-        var before = AllPages(admin, "/Quan_Tri");
+        var before = admin.AllPages("/Quan_Tri");
         int last = Regex.Matches(before, "<td>QT(\\d{5})</td>").Max(m => int.Parse(m.Groups[1].Value));
         var email = Site.Unique("qt") + "@shop.example";
         (string, string)[] Form(string pass, string repass) => new[] {
@@ -69,10 +48,10 @@ public class AdminTests
         var refused = admin.Post("/Quan_Tri/Create", Form("pw1", "pw2"));
         Assert.Equal(HttpStatusCode.OK, refused.StatusCode);
         Assert.Contains("Password không giống nhau", WebUtility.HtmlDecode(refused.Content.ReadAsStringAsync().Result));
-        Assert.DoesNotContain(email, AllPages(admin, "/Quan_Tri"));
+        Assert.DoesNotContain(email, admin.AllPages("/Quan_Tri"));
 
-        AssertRedirect(admin.Post("/Quan_Tri/Create", Form("pw1", "pw1")), "/Quan_Tri");
-        var row = Regex.Match(AllPages(admin, "/Quan_Tri"),
+        Site.AssertRedirect(admin.Post("/Quan_Tri/Create", Form("pw1", "pw1")), "/Quan_Tri");
+        var row = Regex.Match(admin.AllPages("/Quan_Tri"),
             "<td>(QT\\d{5})</td>\\s*<td>Người thử</td>\\s*<td>" + Regex.Escape(email) + "</td>\\s*<td><a href=\"/Quan_Tri/Edit/(\\d+)\"");
         Assert.Equal("QT" + (last + 1).ToString("D5"), row.Groups[1].Value);
 
@@ -82,8 +61,8 @@ public class AdminTests
         var refusedEdit = admin.Post("/Quan_Tri/Edit/" + row.Groups[2].Value, Form("pw3", "pw4"));
         Assert.Equal(HttpStatusCode.OK, refusedEdit.StatusCode);
         Assert.Contains("Password không giống nhau", WebUtility.HtmlDecode(refusedEdit.Content.ReadAsStringAsync().Result));
-        AssertRedirect(admin.Post("/Quan_Tri/Edit/" + row.Groups[2].Value, Form("pw3", "pw3")), "/Quan_Tri");
-        AssertRedirect(new Site().Post("/Admin/Login", ("txt_taikhoan", email), ("txt_matkhau", "pw3")), "/Admin");
+        Site.AssertRedirect(admin.Post("/Quan_Tri/Edit/" + row.Groups[2].Value, Form("pw3", "pw3")), "/Quan_Tri");
+        Site.AssertRedirect(new Site().Post("/Admin/Login", ("txt_taikhoan", email), ("txt_matkhau", "pw3")), "/Admin");
     }
 
     [Theory]
@@ -96,18 +75,18 @@ public class AdminTests
         (string, string)[] Form(string ten) => new[] {
             ("txt_input_ten", ten), ("txt_input_mota", "mô tả"), ("txt_input_trichdan", "trích"), ("txt_input_tenbutton", "Xem"),
             ("txt_input_link", "/shop/"), ("Thumbnail_Input", "File/" + ten + ".jpg"), ("select_menu", "2"), ("select_style", "3") };
-        AssertRedirect(admin.Post("/" + c + "/Create", Form(name)), "/" + c);
-        var id = RowId(Text(admin, "/" + c), name);
+        Site.AssertRedirect(admin.Post("/" + c + "/Create", Form(name)), "/" + c);
+        var id = RowId(admin.Text("/" + c), name);
         Assert.NotEqual("", id);
 
-        var edit = Text(admin, "/" + c + "/Edit/" + id);
+        var edit = admin.Text("/" + c + "/Edit/" + id);
         Assert.Contains("value=\"File/" + name + ".jpg\"", edit);
         if (c == "Manager_Banner") Assert.Contains("<option value=\"3\" selected=\"selected\">", edit);
-        AssertRedirect(admin.Post("/" + c + "/Edit/" + id, Form(name + "b")), "/" + c);
-        Assert.Equal(id, RowId(Text(admin, "/" + c), name + "b"));
+        Site.AssertRedirect(admin.Post("/" + c + "/Edit/" + id, Form(name + "b")), "/" + c);
+        Assert.Equal(id, RowId(admin.Text("/" + c), name + "b"));
 
-        AssertRedirect(admin.Post("/" + c + "/Delete", ("select_item", id)), "/" + c);
-        Assert.DoesNotContain(name, Text(admin, "/" + c));
+        Site.AssertRedirect(admin.Post("/" + c + "/Delete", ("select_item", id)), "/" + c);
+        Assert.DoesNotContain(name, admin.Text("/" + c));
     }
 
     [Fact]
@@ -129,17 +108,17 @@ public class AdminTests
             ("txt_diachi", "Huế"), ("txt_email", buyer + "@mail.example"), ("txt_ghichu", "giao sáng")).StatusCode);
         Assert.Equal(unread + 1, Count(admin, "ordermoi"));
 
-        var id = Regex.Match(AllPages(admin, "/Manager_Order"), "<td>(\\d+)</td>\\s*<td>" + buyer + "</td>").Groups[1].Value;
-        var detail = Text(admin, "/Manager_Order/Detail/" + id);
+        var id = Regex.Match(admin.AllPages("/Manager_Order"), "<td>(\\d+)</td>\\s*<td>" + buyer + "</td>").Groups[1].Value;
+        var detail = admin.Text("/Manager_Order/Detail/" + id);
         Assert.Contains("Huế", detail);
         Assert.Matches("<td>" + product + "</td><td class=\"center\">2</td><td class=\"center\">1[,.]500</td><td class=\"center\">3[,.]000</td>", detail);
         Assert.Matches("id=\"tonggia\">3[,.]000<", detail);
         Assert.Equal(unread, Count(admin, "ordermoi"));
-        Text(admin, "/Manager_Order/Detail/" + id);
+        admin.Text("/Manager_Order/Detail/" + id);
         Assert.Equal(unread, Count(admin, "ordermoi"));
 
-        AssertRedirect(admin.Post("/Manager_Order/Delete", ("select_item", id)), "/Manager_Order");
-        Assert.DoesNotContain(buyer, AllPages(admin, "/Manager_Order"));
+        Site.AssertRedirect(admin.Post("/Manager_Order/Delete", ("select_item", id)), "/Manager_Order");
+        Assert.DoesNotContain(buyer, admin.AllPages("/Manager_Order"));
     }
 
     [Fact]
@@ -151,10 +130,10 @@ public class AdminTests
         Assert.Equal(HttpStatusCode.Found, new Site().Post("/Contact/Send", ("txt_tieude", title), ("txt_name", "Lan"),
             ("txt_email", "lan@mail.example"), ("txt_phone", "0922222222"), ("txt_noidung", "hỏi giá")).StatusCode);
         Assert.Equal(today + 1, Count(admin, "contactmoi"));
-        var id = RowId(Text(admin, "/Manager_Contact"), title);
+        var id = RowId(admin.Text("/Manager_Contact"), title);
         Assert.NotEqual("", id);
-        AssertRedirect(admin.Post("/Manager_Contact/Delete", ("select_item", id)), "/Manager_Contact");
-        Assert.DoesNotContain(title, Text(admin, "/Manager_Contact"));
+        Site.AssertRedirect(admin.Post("/Manager_Contact/Delete", ("select_item", id)), "/Manager_Contact");
+        Assert.DoesNotContain(title, admin.Text("/Manager_Contact"));
         Assert.Equal(today, Count(admin, "contactmoi"));
     }
 
@@ -163,11 +142,11 @@ public class AdminTests
     {
         var admin = Site.Admin();
         var email = Site.Unique("tin") + "@mail.example";
-        AssertRedirect(new Site().Post("/Manager_Newsletter/Sign_Up", ("txt_signup_email", email)), "/");
-        var id = Regex.Match(AllPages(admin, "/Manager_Newsletter"), "<td>(\\d+)</td>\\s*<td>" + Regex.Escape(email) + "</td>").Groups[1].Value;
+        Site.AssertRedirect(new Site().Post("/Manager_Newsletter/Sign_Up", ("txt_signup_email", email)), "/");
+        var id = Regex.Match(admin.AllPages("/Manager_Newsletter"), "<td>(\\d+)</td>\\s*<td>" + Regex.Escape(email) + "</td>").Groups[1].Value;
         Assert.NotEqual("", id);
-        AssertRedirect(admin.Post("/Manager_Newsletter/Delete", ("select_item", id)), "/Manager_Newsletter");
-        Assert.DoesNotContain(email, AllPages(admin, "/Manager_Newsletter"));
+        Site.AssertRedirect(admin.Post("/Manager_Newsletter/Delete", ("select_item", id)), "/Manager_Newsletter");
+        Assert.DoesNotContain(email, admin.AllPages("/Manager_Newsletter"));
     }
 
     [Fact]
@@ -183,10 +162,10 @@ public class AdminTests
         Assert.Equal(14, old.Length);
         var name = Site.Unique("Cửa hàng ");
         var changed = old.Select(f => f.Item1 == "txt_input_ten" ? (f.Item1, name) : f.Item1 == "txt_input_phone" ? (f.Item1, "0933333333") : f).ToArray();
-        AssertRedirect(admin.Post("/Manager_InfoWebsite/Edit", changed), "/Admin");
-        var after = Text(admin, "/Manager_InfoWebsite");
+        Site.AssertRedirect(admin.Post("/Manager_InfoWebsite/Edit", changed), "/Admin");
+        var after = admin.Text("/Manager_InfoWebsite");
         Assert.Contains("value=\"" + name + "\"", after);
         Assert.Contains("value=\"0933333333\"", after);
-        AssertRedirect(admin.Post("/Manager_InfoWebsite/Edit", old), "/Admin");
+        Site.AssertRedirect(admin.Post("/Manager_InfoWebsite/Edit", old), "/Admin");
     }
 }

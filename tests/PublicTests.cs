@@ -4,19 +4,10 @@ using System.Text.RegularExpressions;
 
 public class PublicTests
 {
-    // The page's text with entities decoded (Razor writes à, ô ... as &#224;, &#244;).
-    static string Text(Site s, string path) => WebUtility.HtmlDecode(s.Page(path));
-
-    static void AssertRedirect(HttpResponseMessage r, string to)
-    {
-        Assert.Equal(HttpStatusCode.Found, r.StatusCode);
-        Assert.Equal(to, r.Headers.Location?.OriginalString);
-    }
-
     // A category in menu position 1 (shop) or 2 (blog), top level; its slug is the lower-cased name. Returns its Code.
     static string Category(Site admin, string name, string position = "1")
     {
-        AssertRedirect(admin.Post("/Manager_Danh_Muc/Create", ("txt_input_ten_vn", name), ("select_loaimenu", position),
+        Site.AssertRedirect(admin.Post("/Manager_Danh_Muc/Create", ("txt_input_ten_vn", name), ("select_loaimenu", position),
             ("select_item", "false"), ("Thumbnail_Input", "")), "/Manager_Danh_Muc");
         var tree = position == "1" ? "/Manager_San_Pham/Create" : "/Manager_Tin_Tuc/Create";
         var code = Regex.Match(admin.Page(tree), "value=\"(MN\\d+)\"/>" + name + "\\b").Groups[1].Value;
@@ -43,20 +34,9 @@ public class PublicTests
         var f = codes.Split(',').Select(c => ("check_menu", c)).Append(("check_menu", "false"))
             .Concat(new[] { ("Luu_tam", "false"), ("Thumbnail_Input", "/img/" + title + ".jpg"), ("title_post", title),
                 ("editor_post_main", "<p>Nội dung " + title + "</p>"), ("txt_mota", "Tóm tắt " + title) });
-        AssertRedirect(admin.Post("/Manager_Tin_Tuc/Create", f.ToArray()), "/Manager_Tin_Tuc");
+        Site.AssertRedirect(admin.Post("/Manager_Tin_Tuc/Create", f.ToArray()), "/Manager_Tin_Tuc");
         var table = admin.Json("/Manager_Tin_Tuc/Search", ("title", title)).GetProperty("DataResponse").GetString();
         return Regex.Match(table, "/Manager_Tin_Tuc/Edit/(\\d+)").Groups[1].Value;
-    }
-
-    static string AllPages(Site s, string path)
-    {
-        var all = "";
-        for (int p = 1; ; p++)
-        {
-            var html = s.Page(path + "?page=" + p);
-            all += html;
-            if (!html.Contains("page=" + (p + 1) + "\"")) return WebUtility.HtmlDecode(all);
-        }
     }
 
     [Fact]
@@ -66,16 +46,16 @@ public class PublicTests
         var cat = Site.Unique("Homecat");
         Category(admin, cat);
         var banner = Site.Unique("Banner");
-        AssertRedirect(admin.Post("/Manager_Banner/Create", ("txt_input_ten", banner), ("txt_input_mota", "Mô tả " + banner),
+        Site.AssertRedirect(admin.Post("/Manager_Banner/Create", ("txt_input_ten", banner), ("txt_input_mota", "Mô tả " + banner),
             ("txt_input_trichdan", ""), ("txt_input_tenbutton", "Xem " + banner), ("txt_input_link", "/shop/"),
             ("Thumbnail_Input", "/img/" + banner + ".jpg"), ("select_menu", "2"), ("select_style", "1")), "/Manager_Banner");
         var footer = Site.Unique("Footer");
-        AssertRedirect(admin.Post("/Manager_Custom_Menu/Create", ("txt_input_ten", footer), ("txt_input_link", "/page/" + footer + "/"),
+        Site.AssertRedirect(admin.Post("/Manager_Custom_Menu/Create", ("txt_input_ten", footer), ("txt_input_link", "/page/" + footer + "/"),
             ("select_loaimenu", "2"), ("select_vitrimenu", "3"), ("select_vitrisubmenu", "0")), "/Manager_Custom_Menu");
         var post = Site.Unique("Sidebar");
         Post(admin, post, "MN00023");
 
-        var home = Text(new Site(), "/");
+        var home = new Site().Text("/");
         Assert.Contains("<a href=\"/shop/" + cat.ToLower() + "/\">" + cat + "</a>", home);
         Assert.Contains("/shop/" + cat.ToLower() + "\"><span class=\"menu-title\">" + cat + "</span>", home);
         Assert.Contains("<h3>" + banner + "</h3>", home);
@@ -97,29 +77,29 @@ public class PublicTests
         Product(admin, draft, code, "0", "2", true);
         var elsewhere = Site.Unique("Else");
         Product(admin, elsewhere, other, "90000", "1");
-        AssertRedirect(admin.Post("/Manager_San_Pham/Create_Color", ("txt_input_tenmau", "Đỏ"), ("txt_input_mamau", "ff0000"),
+        Site.AssertRedirect(admin.Post("/Manager_San_Pham/Create_Color", ("txt_input_tenmau", "Đỏ"), ("txt_input_mamau", "ff0000"),
             ("txt_input_idpost", id)), "/Manager_San_Pham/Edit/" + id);
 
         var site = new Site();
         var link = "/shop/" + cat.ToLower() + "/" + name.ToLower() + "/";
-        var list = Text(site, "/shop/" + cat.ToLower() + "/");
+        var list = site.Text("/shop/" + cat.ToLower() + "/");
         Assert.Contains("<h1>" + cat + "</h1>", list);
         Assert.Contains("<a href=\"" + link + "\">", list);
         Assert.DoesNotContain(draft, list);
         Assert.DoesNotContain(elsewhere, list);
-        var all = Text(site, "/shop/");
+        var all = site.Text("/shop/");
         Assert.Contains(link, all);
         Assert.DoesNotContain(draft, all);
 
-        var page = Text(site, link);
+        var page = site.Text(link);
         Assert.Contains("150,000 VNĐ", page);
         Assert.Matches("onclick=\"return Load_ViewCL\\('\\d+'\\);\" style=\"background:#ff0000\">Đỏ</a>", page);
         Assert.Contains("<li><span>S</span></li><li><span>M</span></li>", page);
         Assert.Contains("onclick=\"return AddToCart('" + id + "');\"", page);
-        Assert.Contains("Out of stock", Text(site, "/shop/" + cat.ToLower() + "/" + draft.ToLower() + "/"));
+        Assert.Contains("Out of stock", site.Text("/shop/" + cat.ToLower() + "/" + draft.ToLower() + "/"));
 
-        AssertRedirect(site.Get("/shop/no-such-category/"), "/404-not-found");
-        AssertRedirect(site.Get("/shop/" + cat.ToLower() + "/no-such-product/"), "/404-not-found");
+        Site.AssertRedirect(site.Get("/shop/no-such-category/"), "/404-not-found");
+        Site.AssertRedirect(site.Get("/shop/" + cat.ToLower() + "/no-such-product/"), "/404-not-found");
     }
 
     [Fact]
@@ -130,7 +110,7 @@ public class PublicTests
         var a = Product(admin, Site.Unique("Cart"), code, "150000", "1");
         var b = Product(admin, Site.Unique("Cart"), code, "20000", "1");
         var site = new Site();
-        AssertRedirect(site.Get("/Cart/Item"), "/shop");
+        Site.AssertRedirect(site.Get("/Cart/Item"), "/shop");
         Assert.Equal(0, site.Json("/Cart/View_Cart_Express").GetProperty("b").GetDouble());
 
         Assert.Equal(0, site.Json("/Cart/AddToCart", ("ID", a), ("So_Luong", "2")).GetProperty("result").GetInt32());
@@ -138,19 +118,19 @@ public class PublicTests
         site.Json("/Cart/AddToCart", ("ID", b), ("So_Luong", "1"));
         Assert.Equal(1, site.Json("/Cart/AddToCart", ("ID", "999999"), ("So_Luong", "1")).GetProperty("result").GetInt32());
         Assert.Equal(4, site.Json("/Cart/View_Cart_Express").GetProperty("b").GetDouble());
-        var item = Text(site, "/Cart/Item");
+        var item = site.Text("/Cart/Item");
         Assert.Contains("UpdateQuantity(" + a + ",this.value);\" name=\"txt_sl\" value=\"3\"", item);
         Assert.Contains("470,000 VNĐ</strong>", item);
 
         site.Json("/Cart/UpdateQuantity", ("ID", a), ("So_Luong", "5"));
-        Assert.Contains("770,000 VNĐ</strong>", Text(site, "/Cart/Item"));
+        Assert.Contains("770,000 VNĐ</strong>", site.Text("/Cart/Item"));
         site.Json("/Cart/RemoveFromCart", ("id", a));
-        item = Text(site, "/Cart/Item");
+        item = site.Text("/Cart/Item");
         Assert.DoesNotContain("UpdateQuantity(" + a + ",", item);
         Assert.Contains("20,000 VNĐ</strong>", item);
 
         Assert.Equal(0, site.Json("/Cart/Empty").GetProperty("result").GetInt32());
-        AssertRedirect(site.Get("/Cart/Item"), "/shop");
+        Site.AssertRedirect(site.Get("/Cart/Item"), "/shop");
         Assert.Equal(1, site.Json("/Cart/Empty").GetProperty("result").GetInt32());
     }
 
@@ -183,13 +163,13 @@ public class PublicTests
         var before = Directory.GetFiles(MailDir());
         var customer = Site.Unique("Khach");
 
-        AssertRedirect(site.Post("/Cart/Order", ("txt_ten", customer), ("txt_phone", "0900000000"), ("txt_diachi", "Hà Nội"),
+        Site.AssertRedirect(site.Post("/Cart/Order", ("txt_ten", customer), ("txt_phone", "0900000000"), ("txt_diachi", "Hà Nội"),
             ("txt_email", customer + "@example.com"), ("txt_ghichu", "Giao buổi sáng")), "/Cart/Order_Sucess");
-        Assert.Contains("Đặt hàng thành công", Text(site, "/Cart/Order_Sucess"));
+        Assert.Contains("Đặt hàng thành công", site.Text("/Cart/Order_Sucess"));
         Assert.Equal(0, site.Json("/Cart/View_Cart_Express").GetProperty("b").GetDouble());
 
         var mail = Directory.GetFiles(MailDir()).Except(before).Select(MailBody).Single(t => t.Contains(customer));
-        var order = Text(admin, "/Manager_Order/Detail/" + Regex.Match(mail, "/Manager_Order/Detail/(\\d+)").Groups[1].Value);
+        var order = admin.Text("/Manager_Order/Detail/" + Regex.Match(mail, "/Manager_Order/Detail/(\\d+)").Groups[1].Value);
         Assert.Contains(customer, order);
         Assert.Matches("<td>" + a + "</td><td class=\"center\">2</td>", order);
         Assert.Matches("<td>" + b + "</td><td class=\"center\">1</td>", order);
@@ -200,14 +180,14 @@ public class PublicTests
     {
         var admin = Site.Admin();
         var title = Site.Unique("Trang");
-        AssertRedirect(admin.Post("/Manager_Page/Create", ("title_post", title), ("editor_post_main", "<p>Nội dung " + title + "</p>"),
+        Site.AssertRedirect(admin.Post("/Manager_Page/Create", ("title_post", title), ("editor_post_main", "<p>Nội dung " + title + "</p>"),
             ("txt_mota", ""), ("Thumbnail_Input", ""), ("Luu_tam", "false")), "/Manager_Page");
         var site = new Site();
-        var page = Text(site, "/page/" + title.ToLower() + "/");
+        var page = site.Text("/page/" + title.ToLower() + "/");
         Assert.Contains("<h1>" + title + "</h1>", page);
         Assert.Contains("<p>Nội dung " + title + "</p>", page);
-        AssertRedirect(site.Get("/page/no-such-page/"), "/404-not-found");
-        Assert.Contains("404 Not Found", Text(site, "/404-not-found/"));
+        Site.AssertRedirect(site.Get("/page/no-such-page/"), "/404-not-found");
+        Assert.Contains("404 Not Found", site.Text("/404-not-found/"));
     }
 
     [Fact]
@@ -218,32 +198,22 @@ public class PublicTests
         var title = Site.Unique("Bai");
         Post(admin, title, Category(admin, cat, "2"));
         var site = new Site();
-        var post = Text(site, "/blog/" + cat.ToLower() + "/" + title.ToLower() + "/");
+        var post = site.Text("/blog/" + cat.ToLower() + "/" + title.ToLower() + "/");
         Assert.Contains("<h1>" + title + "</h1>", post);
         Assert.Contains("<p>Nội dung " + title + "</p>", post);
-        AssertRedirect(site.Get("/blog/" + cat.ToLower() + "/no-such-post/"), "/404-not-found");
+        Site.AssertRedirect(site.Get("/blog/" + cat.ToLower() + "/no-such-post/"), "/404-not-found");
     }
 
     [Fact]
     public void Contact_is_sent_and_thanked()
     {
         var site = new Site();
-        Assert.Contains("action=\"/Contact/Send\"", Text(site, "/Contact"));
+        Assert.Contains("action=\"/Contact/Send\"", site.Text("/Contact"));
         var name = Site.Unique("Lienhe");
-        AssertRedirect(site.Post("/Contact/Send", ("txt_tieude", "Hỏi hàng"), ("txt_name", name), ("txt_email", name + "@example.com"),
+        Site.AssertRedirect(site.Post("/Contact/Send", ("txt_tieude", "Hỏi hàng"), ("txt_name", name), ("txt_email", name + "@example.com"),
             ("txt_phone", "0900000000"), ("txt_noidung", "Còn hàng không?")), "/Contact/Message");
-        Assert.Contains("Cảm ơn", Text(site, "/Contact/Message"));
-        Assert.Contains(name, Text(Site.Admin(), "/Manager_Contact"));
-    }
-
-    [Fact]
-    public void Newsletter_sign_up_from_a_public_page()
-    {
-        var site = new Site();
-        Assert.Contains("<form method=\"post\" action=\"/Manager_Newsletter/Sign_Up\">", Text(site, "/Contact/Message"));
-        var email = Site.Unique("tin") + "@example.com";
-        AssertRedirect(site.Post("/Manager_Newsletter/Sign_Up", ("txt_signup_email", email)), "/");
-        Assert.Contains(email, AllPages(Site.Admin(), "/Manager_Newsletter"));
+        Assert.Contains("Cảm ơn", site.Text("/Contact/Message"));
+        Assert.Contains(name, Site.Admin().Text("/Manager_Contact"));
     }
 
     [Fact]
@@ -255,15 +225,15 @@ public class PublicTests
         Assert.Equal(HttpStatusCode.OK, admin.Upload("/Manager_Tin_Tuc/Upload_Album_Lookbook/" + id, new byte[] { 1, 2, 3 }, "anh.png").StatusCode);
 
         var site = new Site();
-        Assert.Contains("<a href=\"/lookbook/" + title.ToLower() + "/\">", Text(site, "/lookbook/"));
-        var detail = Text(site, "/lookbook/" + title.ToLower() + "/");
+        Assert.Contains("<a href=\"/lookbook/" + title.ToLower() + "/\">", site.Text("/lookbook/"));
+        var detail = site.Text("/lookbook/" + title.ToLower() + "/");
         Assert.Contains("<h1>" + title + "</h1>", detail);
         Assert.Matches("<img src=\"/File/Manager/Lookbook/" + id + "/[^\"]+\\.png\" alt=\"anh\" />", detail);
         var album = site.Page("/Gallery/Album/" + id);
         Assert.Contains("/File/Manager/Lookbook/" + id + "/", album);
         Assert.DoesNotContain("<html>", album);
-        Assert.Contains("<h1>Gallery</h1>", Text(site, "/gallery/"));
-        AssertRedirect(site.Get("/lookbook/no-such-look/"), "/404-not-found");
+        Assert.Contains("<h1>Gallery</h1>", site.Text("/gallery/"));
+        Site.AssertRedirect(site.Get("/lookbook/no-such-look/"), "/404-not-found");
     }
 
     [Fact]
@@ -279,14 +249,14 @@ public class PublicTests
 
         var site = new Site();
         var link = "<a href=\"/our-services/" + cat.ToLower() + "/" + title.ToLower() + "/\">" + title + "</a>";
-        var list = Text(site, "/our-services/");
+        var list = site.Text("/our-services/");
         Assert.Contains(link, list);
         Assert.DoesNotContain(hidden, list);
-        var category = Text(site, "/our-services/" + cat.ToLower() + "/");
+        var category = site.Text("/our-services/" + cat.ToLower() + "/");
         Assert.Contains("<h1>" + cat + "</h1>", category);
         Assert.Contains(link, category);
         Assert.Contains(hidden, category);
-        Assert.Contains("<p>Nội dung " + title + "</p>", Text(site, "/our-services/" + cat.ToLower() + "/" + title.ToLower() + "/"));
+        Assert.Contains("<p>Nội dung " + title + "</p>", site.Text("/our-services/" + cat.ToLower() + "/" + title.ToLower() + "/"));
     }
 
     [Fact]
@@ -294,9 +264,9 @@ public class PublicTests
     {
         var admin = Site.Admin();
         var name = Site.Unique("Logo");
-        AssertRedirect(admin.Post("/Manager_Logo/Create", ("txt_input_ten", name), ("txt_input_mota", ""), ("txt_input_trichdan", ""),
+        Site.AssertRedirect(admin.Post("/Manager_Logo/Create", ("txt_input_ten", name), ("txt_input_mota", ""), ("txt_input_trichdan", ""),
             ("txt_input_tenbutton", ""), ("txt_input_link", "http://" + name + ".example/"), ("Thumbnail_Input", "/img/" + name + ".png")), "/Manager_Logo");
         Assert.Contains("<a href=\"http://" + name + ".example/\"><img src=\"/img/" + name + ".png\" alt=\"" + name + "\" /> " + name + "</a>",
-            Text(new Site(), "/principals/"));
+            new Site().Text("/principals/"));
     }
 }

@@ -59,5 +59,26 @@ public class Site
         return JsonDocument.Parse(r.Content.ReadAsStringAsync().Result).RootElement;
     }
 
+    // The page's text with entities decoded (Razor and HttpUtility.HtmlEncode write à, ô ... as &#224;, &#244;).
+    public string Text(string path) => WebUtility.HtmlDecode(Page(path));
+
+    // Every page of a paged list, one after the other.
+    public string AllPages(string path)
+    {
+        var all = "";
+        for (int p = 1; ; p++)
+        {
+            var html = Page(path + "?page=" + p);
+            all += html;
+            if (!html.Contains("page=" + (p + 1) + "\"")) return WebUtility.HtmlDecode(all);
+        }
+    }
+
+    public static void AssertRedirect(HttpResponseMessage r, string to)
+    {
+        Assert.Equal(HttpStatusCode.Found, r.StatusCode);
+        Assert.Equal(to, r.Headers.Location?.OriginalString);
+    }
+
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 }
