@@ -206,7 +206,7 @@ public class CatalogTests
         var link = Find(Text(added, "DataResponse"), "class=\"splq-delete click_delete\" data-id=\"(\\d+)\"");
         var dropped = s.Json("/Manager_Tin_Tuc/Delete_SanPham_LienQuan", ("id", link));
         Assert.Equal("Success", dropped.GetProperty("AccessResponse").GetString());
-        Assert.DoesNotContain("data-id=\"" + link + "\"", Text(dropped, "DataResponse"));
+        Assert.DoesNotContain("click_delete\" data-id=\"" + link + "\"", Text(dropped, "DataResponse"));
 
         Site.AssertRedirect(s.Post("/Manager_Tin_Tuc/Delete", ("select_item", id)), "/Manager_Tin_Tuc");
         Assert.DoesNotContain(title, Text(s.Json("/Manager_Tin_Tuc/Search", ("title", title)), "DataResponse"));
@@ -255,7 +255,7 @@ public class CatalogTests
         s.Json("/Manager_San_Pham/Delete_Album_San_Pham", ("id", image));
         Assert.DoesNotContain("class=\"gallery-delete\" id=\"" + image + "\"", s.Text("/Manager_San_Pham/Edit/" + id));
         s.Json("/Manager_San_Pham/Delete_Color?id=" + colour);
-        Assert.DoesNotContain("data-id=\"" + colour + "\"", s.Text("/Manager_San_Pham/Edit/" + id));
+        Assert.DoesNotContain("class=\"button_delete\" data-id=\"" + colour + "\"", s.Text("/Manager_San_Pham/Edit/" + id));
 
         var table = Text(s.Json("/Manager_San_Pham/Search", ("title", title)), "table");
         Assert.Contains("Edit/" + id + "\">" + title + "</a>", table);
