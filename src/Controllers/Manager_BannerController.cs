@@ -44,6 +44,10 @@ namespace Project_Website.Controllers
         [HttpPost, ValidateInput(false)]
         public ActionResult Create(Banner banner, FormCollection frm)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (ModelState.IsValid)
             {
                 banner.Ten = frm["txt_input_ten"];
@@ -92,6 +96,10 @@ namespace Project_Website.Controllers
         [HttpPost, ValidateInput(false)]
         public ActionResult Edit(int id, FormCollection frm)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             var edit_banner = _DBContext.Banners.First(o => o.ID == id);
             if (ModelState.IsValid)
             {
@@ -122,12 +130,16 @@ namespace Project_Website.Controllers
                 _DBContext.SaveChanges();
                 return RedirectToAction("Index", "Manager_Banner");
             }
-            return Create();
+            return Edit(id);
         }
 
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (select_item != null)
             {
                 foreach (var id in select_item)
@@ -143,6 +155,13 @@ namespace Project_Website.Controllers
             {
                 return RedirectToAction("Index");
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

@@ -29,6 +29,8 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+                return RedirectToAction("Login", "Admin");
 
             if (select_item != null)
             {
@@ -47,6 +49,11 @@ namespace Project_Website.Controllers
             }
         }
 
-
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

@@ -19,9 +19,9 @@ namespace Project_Website.Controllers
         Lib l = new Lib();
         public String GetLastID_Menu()
         {
-            SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
+            using SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
             myConnection.Open();
-            SqlCommand myCommand = new SqlCommand("select top 1 Code from Danh_Mucs order by Code desc", myConnection);
+            using SqlCommand myCommand = new SqlCommand("select top 1 Code from Danh_Mucs order by Code desc", myConnection);
             String maID = (String)myCommand.ExecuteScalar();
             return (maID);
         }
@@ -81,6 +81,8 @@ namespace Project_Website.Controllers
         [ValidateInput(false)]
         public ActionResult Create(Danh_Muc danh_muc, FormCollection frm, IEnumerable<string> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+                return RedirectToAction("Login", "Admin");
             if (ModelState.IsValid)
             {
                 danh_muc.Code = Tao_Ma_Menu();
@@ -142,6 +144,8 @@ namespace Project_Website.Controllers
         [ValidateInput(false)]
         public ActionResult Edit(int id, FormCollection frm, IEnumerable<string> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+                return RedirectToAction("Login", "Admin");
             var update = _DBContext.Danh_Mucs.Where(o => o.ID == id).First();
             if (ModelState.IsValid)
             {
@@ -172,19 +176,20 @@ namespace Project_Website.Controllers
                     }
                 }
                 update.ID_menu_cap = int.Parse(chuoiCheck);
-                update.Nguoi_tao = "";
                 update.Tinh_trang_xoa = false;
                 UpdateModel(update);
                 _DBContext.SaveChanges();
                 return RedirectToAction("Index", "Manager_Danh_Muc");
             }
             else {
-                return View();
+                return Edit(id);
             }
         }
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+                return RedirectToAction("Login", "Admin");
 
             if (select_item != null)
             {
@@ -201,6 +206,13 @@ namespace Project_Website.Controllers
             {
                 return RedirectToAction("Index");
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

@@ -41,6 +41,8 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Create(Logo logo, FormCollection frm)
         {
+            if (Session["TaiKhoan"] == null)
+                return RedirectToAction("Login", "Admin");
             if (ModelState.IsValid)
             {
                 logo.Ten= frm["txt_input_ten"];
@@ -78,6 +80,8 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Edit(int id, FormCollection frm)
         {
+            if (Session["TaiKhoan"] == null)
+                return RedirectToAction("Login", "Admin");
             var update = _DBContext.Logos.Where(o => o.ID == id).First();
             if (ModelState.IsValid)
             {
@@ -93,18 +97,19 @@ namespace Project_Website.Controllers
                     level_admin = Session["TaiKhoan"].ToString();
                 }
                 update.Nguoi_tao = level_admin;
-                update.Ngay_tao = System.DateTime.Now;
                 update.Tinh_trang_xoa = false;
                 UpdateModel(update);
                 _DBContext.SaveChanges();
                 return RedirectToAction("Index", "Manager_Logo");
             }
             else
-                return Create();
+                return Edit(id);
         }
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+                return RedirectToAction("Login", "Admin");
 
             if (select_item != null)
             {
@@ -121,6 +126,13 @@ namespace Project_Website.Controllers
             {
                 return RedirectToAction("Index");
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

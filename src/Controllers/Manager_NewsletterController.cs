@@ -45,6 +45,8 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+                return RedirectToAction("Login", "Admin");
 
             if (select_item != null)
             {
@@ -61,6 +63,13 @@ namespace Project_Website.Controllers
             {
                 return RedirectToAction("Index");
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

@@ -46,13 +46,13 @@ namespace Project_Website.Controllers
 	        double total_price = 0;
 	        double price_item = 0;
 	        foreach(List_Order item_list_order in list_order){
-                San_Pham item = _DBContext.San_Phams.Where(sp => sp.Tinh_trang_xoa == false && sp.ID == item_list_order.ID_Item).FirstOrDefault();
+                San_Pham item = _DBContext.San_Phams.Where(sp => sp.ID == item_list_order.ID_Item).FirstOrDefault();
 
 				//tong gia
 				price_item = item.Don_gia * item_list_order.So_luong;
                 li += "<tr>";
 		          li += "<td><img src=\"" + item.Anh_dai_dien + "\" width=\"100px\"/></td>";
-		          li += "<td>" + item.Ten + "</td>";
+		          li += "<td>" + HttpUtility.HtmlEncode(item.Ten) + "</td>";
 		          li += "<td class=\"center\">"+ item_list_order.So_luong +"</td>";
 		          li += "<td class=\"center\">" + String.Format("{0:0,000}", item.Don_gia) + "</td>";
 				  li += "<td class=\"center\">" + String.Format("{0:0,000}", price_item) + "</td>";
@@ -101,6 +101,10 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (select_item != null)
             {
                 foreach (int id in select_item)
@@ -118,5 +122,11 @@ namespace Project_Website.Controllers
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }
