@@ -19,9 +19,9 @@ namespace Project_Website.Controllers
 
         public string GetLastID()
         {
-            System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
+            using System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
             con.Open();
-            System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select top 1 Code from San_Phams order by Code desc", con);
+            using System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select top 1 Code from San_Phams order by Code desc", con);
             object lastID = cmd.ExecuteScalar();
             return (string)lastID;
         }
@@ -97,7 +97,7 @@ namespace Project_Website.Controllers
                 table += "<tr class=\"" + Luu_tam + "\">";
                 table += "<td class=\"checkbox_item\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item.ID + "\"/></td>";
                 table += "<td class=\"center\"><a href=\"" + Url.Action("Edit", "Manager_San_Pham", new { id = (item.ID) }) + "\"><img width=\"80\" src=\"" + Setting.Name_Website() + item.Anh_dai_dien + "\" /></a></td>";
-                table += "<td class=\"center\" style=\"text-align:left\"><a href=\"" + Url.Action("Edit", "Manager_San_Pham", new { id = (item.ID) }) + "\">" + item.Ten + "</a></td>";
+                table += "<td class=\"center\" style=\"text-align:left\"><a href=\"" + Url.Action("Edit", "Manager_San_Pham", new { id = (item.ID) }) + "\">" + HttpUtility.HtmlEncode(item.Ten) + "</a></td>";
                 if (item.Tinh_trang_hang == 1 && item.Don_gia == 0)
                 {
                     table += "<td class=\"center\">Contact us</td>";
@@ -154,6 +154,10 @@ namespace Project_Website.Controllers
         [ValidateInput(false)]
         public ActionResult Create(San_Pham san_pham, FormCollection frm, IEnumerable<string> select_item, bool Luu_tam, IEnumerable<string> txt_size)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             string folder = (Guid.NewGuid().ToString("N"));
 
             string tieldPath = Server.MapPath("~/File/Manager/Shop/" + folder + "/");
@@ -229,6 +233,10 @@ namespace Project_Website.Controllers
                 return RedirectToAction("Login", "Admin");
             }
             var dt = _DBContext.San_Phams.Find(id);
+            if (dt == null)
+            {
+                return HttpNotFound();
+            }
 
             var list_coutry_level1 = _DBContext.Danh_Mucs.Where(dm => dm.Tinh_trang_xoa == false && dm.Vi_tri_menu == 1).ToList();
 
@@ -269,6 +277,10 @@ namespace Project_Website.Controllers
 
         public ActionResult Edit(int id, FormCollection frm, IEnumerable<string> select_item, bool Luu_tam, IEnumerable<string> txt_size)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
 
             var dt = _DBContext.San_Phams.First(o => o.ID == id);
 
@@ -325,7 +337,7 @@ namespace Project_Website.Controllers
 
                 return RedirectToAction("Index", "Manager_San_Pham");
             }
-            return Create();
+            return Edit(id);
         }
 
         public ActionResult Create_Color()
@@ -341,6 +353,10 @@ namespace Project_Website.Controllers
         [ValidateInput(false)]
         public ActionResult Create_Color(Mau_San_Pham mau_sp, FormCollection frm)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
 
             if (ModelState.IsValid)
             {
@@ -363,8 +379,12 @@ namespace Project_Website.Controllers
             return RedirectToAction("Edit", "Manager_San_Pham", new { id = int.Parse(frm["txt_input_idpost"]) });
         }
 
-        public JsonResult Delete_Color(int id)
+        public ActionResult Delete_Color(int id)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             var dt = _DBContext.Mau_San_Phams.First(o => o.ID == id);
             dt.Tinh_trang_xoa = true;
             UpdateModel(dt);
@@ -400,8 +420,12 @@ namespace Project_Website.Controllers
 
         [HttpPost]
         [ValidateInput(false)]
-        public ContentResult Upload_Album_San_Pham(int txt_id, FormCollection collection)
+        public ActionResult Upload_Album_San_Pham(int txt_id, FormCollection collection)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             string SessionUser = "";
             if (Session["TaiKhoan"] != null)
             {
@@ -431,7 +455,7 @@ namespace Project_Website.Controllers
                     foreach (string file in Request.Files)
                     {
                         var hpf = this.Request.Files[file];
-                        if (hpf != null && hpf.ContentLength > 0)
+                        if (hpf != null && hpf.ContentLength > 0 && l.La_File_Anh(hpf.FileName))
                         {
                             var tieldPath = Server.MapPath("~/File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/");
 
@@ -470,17 +494,17 @@ namespace Project_Website.Controllers
                             image_group.All_File = path_file.ToString();
                             if ((hpf.ContentLength) > 1073741824)
                             {
-                                float abc = hpf.ContentLength / 1073741824;
+                                float abc = hpf.ContentLength / 1073741824f;
                                 image_group.SIZE = abc.ToString() + " GB";
                             }
                             else if ((hpf.ContentLength) > 1024 * 1024)
                             {
-                                float abc = hpf.ContentLength / 1048576;
+                                float abc = hpf.ContentLength / 1048576f;
                                 image_group.SIZE = abc.ToString() + " MB";
                             }
                             else if ((hpf.ContentLength) > 1024)
                             {
-                                float abc = hpf.ContentLength / 1024;
+                                float abc = hpf.ContentLength / 1024f;
                                 image_group.SIZE = abc.ToString() + " KB";
                             }
 
@@ -508,7 +532,7 @@ namespace Project_Website.Controllers
                     foreach (string file in Request.Files)
                     {
                         var hpf = this.Request.Files[file];
-                        if (hpf != null && hpf.ContentLength > 0)
+                        if (hpf != null && hpf.ContentLength > 0 && l.La_File_Anh(hpf.FileName))
                         {
                             var tieldPath = Server.MapPath("~/File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/");
 
@@ -547,17 +571,17 @@ namespace Project_Website.Controllers
                             image_group.All_File = path_file.ToString();
                             if ((hpf.ContentLength) > 1073741824)
                             {
-                                float abc = hpf.ContentLength / 1073741824;
+                                float abc = hpf.ContentLength / 1073741824f;
                                 image_group.SIZE = abc.ToString() + " GB";
                             }
                             else if ((hpf.ContentLength) > 1024 * 1024)
                             {
-                                float abc = hpf.ContentLength / 1048576;
+                                float abc = hpf.ContentLength / 1048576f;
                                 image_group.SIZE = abc.ToString() + " MB";
                             }
                             else if ((hpf.ContentLength) > 1024)
                             {
-                                float abc = hpf.ContentLength / 1024;
+                                float abc = hpf.ContentLength / 1024f;
                                 image_group.SIZE = abc.ToString() + " KB";
                             }
 
@@ -589,6 +613,7 @@ namespace Project_Website.Controllers
                 SW = new StreamWriter(errorLogPath, true);
                 SW.WriteLine(System.DateTime.Now.ToString() + " " + ex.Message + " " + ex.InnerException);
                 SW.Close();
+                Response.StatusCode = 500;
             }
             return Content("", "application/json");
         }
@@ -604,8 +629,12 @@ namespace Project_Website.Controllers
         }
 
         [HttpPost]
-        public JsonResult Delete_Album_San_Pham(int id)
+        public ActionResult Delete_Album_San_Pham(int id)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             var dt = _DBContext.Upload_Image_San_Phams.First(o => o.ID_Upload_File == id);
 
             if (ModelState.IsValid)
@@ -632,6 +661,10 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (select_item != null)
             {
                 foreach (int id in select_item)
@@ -654,6 +687,10 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Add_SanPham_LienQuan(int ID, int IDSPLQ)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             var newsp = new San_Pham_Lien_Quan();
 
             string id_return = "";
@@ -691,11 +728,15 @@ namespace Project_Website.Controllers
             foreach (var item in dt)
             {
                 var sp = _DBContext.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == item.ID_Lien_Quan).FirstOrDefault();
+                if (sp == null)
+                {
+                    continue;
+                }
 
                 id_return += "<tr>";
                 id_return += "<td class=\"center\">";
                 id_return += "<img width=\"80\" src=\"" + sp.Anh_dai_dien + "\" /></td>";
-                id_return += "<td class=\"center\">" + sp.Ten + "</td>";
+                id_return += "<td class=\"center\">" + HttpUtility.HtmlEncode(sp.Ten) + "</td>";
                 id_return += "<td class=\"center\">" + string.Format("{0:0,000}", sp.Don_gia) + "</td>";
                 id_return += "<td class=\"center\"><a class=\"splq-delete click_delete\" data-id=\"" + item.ID + "\">Delete</a></td>";
                 id_return += " </tr>";
@@ -713,6 +754,10 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Delete_SanPham_LienQuan(int id)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
 
             string status = "";
 
@@ -738,11 +783,15 @@ namespace Project_Website.Controllers
             foreach (var item in dt)
             {
                 var sp = _DBContext.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == item.ID_Lien_Quan).FirstOrDefault();
+                if (sp == null)
+                {
+                    continue;
+                }
 
                 id_return += "<tr>";
                 id_return += "<td class=\"center\">";
                 id_return += "<img width=\"80\" src=\"" + sp.Anh_dai_dien + "\" /></td>";
-                id_return += "<td class=\"center\">" + sp.Ten + "</td>";
+                id_return += "<td class=\"center\">" + HttpUtility.HtmlEncode(sp.Ten) + "</td>";
                 id_return += "<td class=\"center\">" + string.Format("{0:0,000}", sp.Don_gia) + "</td>";
                 id_return += "<td class=\"center\"><a href=\"javascript:void(0)\" class=\"splq-delete click_delete\" data-id=\"" + item.ID + "\">Delete</a></td>";
                 id_return += " </tr>";
@@ -770,12 +819,13 @@ namespace Project_Website.Controllers
             var list_color_first = _DBContext.Mau_San_Phams.Where(lc => lc.Tinh_trang_xoa == false && lc.ID_ForeignKey_SanPham == id).OrderBy(lc => lc.ID).FirstOrDefault();
 
 
-            var img_sp = _DBContext.Upload_Image_San_Phams.Where(img => img.ID_ForeignKey_SanPham == list_color_first.ID).OrderByDescending(img => img.ID_Upload_File).ToList();
+            int id_mau_dau = list_color_first == null ? 0 : list_color_first.ID;
+            var img_sp = _DBContext.Upload_Image_San_Phams.Where(img => img.ID_ForeignKey_SanPham == id_mau_dau).OrderByDescending(img => img.ID_Upload_File).ToList();
 
             html += "<div class=\"quickview_modal\">";
             html += "<div class=\"left_quickview_modal\">";
             html += "<div class=\"first_product\">";
-            html += " <img  class =\"cloudzoom\" id =\"zoom1\" src = \"" + Setting.Name_Website() + "/" + img_sp.FirstOrDefault().All_File + "?w=438&h=613&mode=crop\"  data-cloudzoom =\"zoomImage: \'" + Setting.Name_Website() + "/" + (img_sp.FirstOrDefault().All_File) + "\',zoomPosition:'inside', zoomOffsetX:0 \"/>";
+            html += " <img  class =\"cloudzoom\" id =\"zoom1\" src = \"" + Setting.Name_Website() + "/" + img_sp.Select(img => img.All_File).FirstOrDefault() + "?w=438&h=613&mode=crop\"  data-cloudzoom =\"zoomImage: \'" + Setting.Name_Website() + "/" + (img_sp.Select(img => img.All_File).FirstOrDefault()) + "\',zoomPosition:'inside', zoomOffsetX:0 \"/>";
             html += "</div>";
 
             html += "<div id=\"product-gallery\" class=\"list_product\">";
@@ -787,7 +837,7 @@ namespace Project_Website.Controllers
             html += "</div>";
             //Content in
             html += "<div class=\"right_view_product\">";
-            html += "<h2>" + product_list.Ten + "</h2>";
+            html += "<h2>" + HttpUtility.HtmlEncode(product_list.Ten) + "</h2>";
             if (product_list.Don_gia == 0 && product_list.Tinh_trang_hang == 2)
             {
                 html += "<span class=\"prince\">Out of stock</span>";
@@ -804,7 +854,7 @@ namespace Project_Website.Controllers
             html += "<hr></hr>";
             html += "<span class=\"status\" style=\"width:100%;\"><strong>Quantity:</strong>";
             html += "<input style=\"margin-left:10px\" type=\"text\" value=\"1\" id=\"txt_soluong\" name=\"txt_soluong\"></span>";
-            if (list_color_first.Ma_mau != "")
+            if (list_color_first != null && list_color_first.Ma_mau != "")
             {
                 // Check điều kiện Có màu sắc
                 html += "<span class=\"color\" style=\"width:100%;float:left\">  <strong style=\"float: left; margin-right: 10px; line-height: 34px;\">Color:</strong>";
@@ -867,7 +917,7 @@ namespace Project_Website.Controllers
             var img_sp = _DBContext.Upload_Image_San_Phams.Where(img => img.ID_ForeignKey_SanPham == ID).OrderByDescending(img => img.ID_Upload_File).ToList();
 
             html += "<div class=\"first_product\">";
-            html += " <img  class =\"cloudzoom\" id =\"zoom1\" src = \"" + Setting.Name_Website() + "/" + img_sp.FirstOrDefault().All_File + "?w=438&h=613&mode=crop\"  data-cloudzoom =\"zoomImage: \'" + Setting.Name_Website() + "/" + (img_sp.FirstOrDefault().All_File) + "\',zoomPosition:'inside', zoomOffsetX:0 \"/>";
+            html += " <img  class =\"cloudzoom\" id =\"zoom1\" src = \"" + Setting.Name_Website() + "/" + img_sp.Select(img => img.All_File).FirstOrDefault() + "?w=438&h=613&mode=crop\"  data-cloudzoom =\"zoomImage: \'" + Setting.Name_Website() + "/" + (img_sp.Select(img => img.All_File).FirstOrDefault()) + "\',zoomPosition:'inside', zoomOffsetX:0 \"/>";
             html += "</div>";
             html += "<div id=\"product-gallery\" class=\"list_product\">";
             foreach (var item in img_sp)
@@ -885,6 +935,13 @@ namespace Project_Website.Controllers
             JsonResult jo = Json(json);
 
             return jo;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

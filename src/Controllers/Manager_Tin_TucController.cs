@@ -24,9 +24,9 @@ namespace Project_Website.Controllers
         #region Khởi tạo mã định danh
         public string GetLastID()
         {
-            SqlConnection cnn = new SqlConnection(ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
+            using SqlConnection cnn = new SqlConnection(ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
             cnn.Open();
-            SqlCommand cmd = new SqlCommand("select top 1 Code from Tin_Tucs order by Code desc", cnn);
+            using SqlCommand cmd = new SqlCommand("select top 1 Code from Tin_Tucs order by Code desc", cnn);
             return (string)cmd.ExecuteScalar();
         }
         public string NextID(string lastID, string prefixID)
@@ -87,7 +87,7 @@ namespace Project_Website.Controllers
                 s += @"<tr class=""" + p + @""">";
                 s += @"<td class=""checkbox_item""><input type=""checkbox"" class=""select_item"" name=""select_item"" value=""" + item.ID + @"""/></td>";
                 s += @"<td class=""center""><a href=""" + Url.Action("Edit", "Manager_Tin_Tuc", new { id = item.ID }) + @""">" + "<img width=\"80\" src=\"" + Helper.Setting.Name_Website() + item.Anh_dai_dien + "\" /></a></td>";
-                s += @"<td class=""center"" style=""text-align:left""><a href=""" + Url.Action("Edit", "Manager_Tin_Tuc", new { id = item.ID }) + @""">" + item.Ten_vn + "</a></td>";
+                s += @"<td class=""center"" style=""text-align:left""><a href=""" + Url.Action("Edit", "Manager_Tin_Tuc", new { id = item.ID }) + @""">" + HttpUtility.HtmlEncode(item.Ten_vn) + "</a></td>";
                 s += @"<td class=""center"">" + Helper.Menu.Menu_TinTuc(item.ID) + "</td>";
                 s += "</tr>";
             }
@@ -139,6 +139,10 @@ namespace Project_Website.Controllers
         [HttpPost, ValidateInput(false)]
         public ActionResult Create(Tin_Tuc tin_tuc, FormCollection frm, IEnumerable<string> check_menu, bool Luu_tam)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (ModelState.IsValid)
             {
                 string p = "";
@@ -199,6 +203,10 @@ namespace Project_Website.Controllers
         [HttpPost, ValidateInput(false)]
         public ActionResult Edit(int id, FormCollection frm, IEnumerable<string> check_menu, bool Luu_tam)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             Tin_Tuc tin_tuc = _DBContext.Tin_Tucs.First(o => o.ID == id);
             if (ModelState.IsValid)
             {
@@ -229,7 +237,7 @@ namespace Project_Website.Controllers
                 _DBContext.SaveChanges();
                 return RedirectToAction("Index", "Manager_Tin_Tuc");
             }
-            return Create();
+            return Edit(id);
         }
         #endregion
 
@@ -237,6 +245,10 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (select_item != null)
             {
                 foreach (int id in select_item)
@@ -261,6 +273,10 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Add_SanPham_LienQuan(int ID, int IDSPLQ)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             var sanphamlienquan = new San_Pham_Lien_Quan();
             string html = "";
             string str = "";
@@ -293,11 +309,15 @@ namespace Project_Website.Controllers
             foreach (var item in ListData)
             {
                 var sp_lq = _DBContext.San_Phams.Where(sp => sp.Tinh_trang_xoa == false && sp.ID == item.ID_Lien_Quan).FirstOrDefault();
+                if (sp_lq == null)
+                {
+                    continue;
+                }
 
                 html += @"<tr>";
                 html += "<td class=\"center\">";
                 html += "<img width=\"80\" src=\"" + sp_lq.Anh_dai_dien + "\" /></td>";
-                html += @"<td class=""center"">" + sp_lq.Ten + "</td>";
+                html += @"<td class=""center"">" + HttpUtility.HtmlEncode(sp_lq.Ten) + "</td>";
                 html += @"<td class=""center"">" + String.Format("{0:0,000}", sp_lq.Don_gia) + "</td>";
                 html += @"<td class=""center""><a class=""splq-delete click_delete"" data-id=""" + item.ID + @""">Delete</a></td>";
                 html += " </tr>";
@@ -315,6 +335,10 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Delete_SanPham_LienQuan(int id)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             var strMes = "";
             var html = "";
             var obj = _DBContext.San_Pham_Lien_Quans.Where(o => o.ID == id).First();
@@ -337,11 +361,15 @@ namespace Project_Website.Controllers
             foreach (var item in ListData)
             {
                 var sp_lq = _DBContext.San_Phams.Where(sp => sp.Tinh_trang_xoa == false && sp.ID == item.ID_Lien_Quan).FirstOrDefault();
+                if (sp_lq == null)
+                {
+                    continue;
+                }
 
                 html += @"<tr>";
                 html += "<td class=\"center\">";
                 html += "<img width=\"80\" src=\"" + sp_lq.Anh_dai_dien + "\" /></td>";
-                html += @"<td class=""center"">" + sp_lq.Ten + "</td>";
+                html += @"<td class=""center"">" + HttpUtility.HtmlEncode(sp_lq.Ten) + "</td>";
                 html += @"<td class=""center"">" + String.Format("{0:0,000}", sp_lq.Don_gia) + "</td>";
                 html += @"<td class=""center""><a href=""javascript:void(0)"" class=""splq-delete click_delete"" data-id=""" + item.ID + @""">Delete</a></td>";
                 html += " </tr>";
@@ -370,8 +398,12 @@ namespace Project_Website.Controllers
         }
 
         [HttpPost, ValidateInput(false)]
-        public ContentResult Upload_Album_Lookbook(int id, FormCollection collection)
+        public ActionResult Upload_Album_Lookbook(int id, FormCollection collection)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             string idmember = "";
             if (Session["TaiKhoan"] != null)
             {
@@ -390,7 +422,7 @@ namespace Project_Website.Controllers
                     {
                         string hpf = file;
                         HttpPostedFileBase hpfb = Request.Files[hpf];
-                        if (hpfb != null && hpfb.ContentLength > 0)
+                        if (hpfb != null && hpfb.ContentLength > 0 && l.La_File_Anh(hpfb.FileName))
                         {
                             string savedFileName = Server.MapPath("~/File/Manager/Lookbook/" + id + "/");
 
@@ -414,17 +446,17 @@ namespace Project_Website.Controllers
                             obj_file_up.All_File = tenfile_main.ToString();
                             if (hpfb.ContentLength > (1024 * 1024 * 1024))
                             {
-                                float fgb = hpfb.ContentLength / 1073741824;
+                                float fgb = hpfb.ContentLength / 1073741824f;
                                 obj_file_up.SIZE = fgb.ToString() + " GB";
                             }
                             else if (hpfb.ContentLength > (1024 * 1024))
                             {
-                                float fmb = hpfb.ContentLength / 1048576;
+                                float fmb = hpfb.ContentLength / 1048576f;
                                 obj_file_up.SIZE = fmb.ToString() + " MB";
                             }
                             else if (hpfb.ContentLength > 1024)
                             {
-                                float fkb = hpfb.ContentLength / 1024;
+                                float fkb = hpfb.ContentLength / 1024f;
                                 obj_file_up.SIZE = fkb.ToString() + " KB";
                             }
                             obj_file_up.ID_ForeignKey_Tin_Tuc = id;
@@ -448,7 +480,7 @@ namespace Project_Website.Controllers
                     {
                         string hpf = file;
                         HttpPostedFileBase hpfb = Request.Files[hpf];
-                        if (hpfb != null && hpfb.ContentLength > 0)
+                        if (hpfb != null && hpfb.ContentLength > 0 && l.La_File_Anh(hpfb.FileName))
                         {
                             string savedFileName = Server.MapPath("~/File/Manager/Lookbook/" + id + "/");
 
@@ -472,17 +504,17 @@ namespace Project_Website.Controllers
                             obj_file_up.All_File = tenfile_main.ToString();
                             if (hpfb.ContentLength > (1024 * 1024 * 1024))
                             {
-                                float fgb = hpfb.ContentLength / 1073741824;
+                                float fgb = hpfb.ContentLength / 1073741824f;
                                 obj_file_up.SIZE = fgb.ToString() + " GB";
                             }
                             else if (hpfb.ContentLength > (1024 * 1024))
                             {
-                                float fmb = hpfb.ContentLength / 1048576;
+                                float fmb = hpfb.ContentLength / 1048576f;
                                 obj_file_up.SIZE = fmb.ToString() + " MB";
                             }
                             else if (hpfb.ContentLength > 1024)
                             {
-                                float fkb = hpfb.ContentLength / 1024;
+                                float fkb = hpfb.ContentLength / 1024f;
                                 obj_file_up.SIZE = fkb.ToString() + " KB";
                             }
                             obj_file_up.ID_ForeignKey_Tin_Tuc = id;
@@ -508,6 +540,7 @@ namespace Project_Website.Controllers
                 StreamWriter sw = new StreamWriter(path, true);
                 sw.WriteLine(DateTime.Now.ToString() + " " + e.Message + " " + e.InnerException);
                 sw.Close();
+                Response.StatusCode = 500;
             }
             return Content("", "application/json");
         }
@@ -515,8 +548,12 @@ namespace Project_Website.Controllers
 
         #region Xoa album hinh lookbook
         [HttpPost]
-        public JsonResult Delete_Album_Lookbook(int id)
+        public ActionResult Delete_Album_Lookbook(int id)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             var obj = _DBContext.Upload_Image_Lookbooks.Where(o => o.ID_Upload_File == id).First();
             if (ModelState.IsValid)
             {
@@ -534,5 +571,12 @@ namespace Project_Website.Controllers
             return Json("Xoá Dữ Liệu!");
         }
         #endregion
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

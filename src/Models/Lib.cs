@@ -75,6 +75,12 @@ namespace Project_Website.Models
             return url;
         }
 
+        // Album chỉ nhận file ảnh, để không file nào mà server có thể chạy nằm trong File/
+        public bool La_File_Anh(string ten_file)
+        {
+            return new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(System.IO.Path.GetExtension(ten_file).ToLower());
+        }
+
         // Hàm mã hóa chuỗi
         public string EncryptText(string toEncrypt, bool useHashing)
         {

@@ -93,11 +93,14 @@ document.addEventListener('click', function (e) {
     }
 });
 
-// Album uploads: send the file, then go back to the edit page
+// Album uploads: send the file, say so if it was refused, then go back to the edit page
 document.querySelectorAll('form[data-back]').forEach(function (f) {
     f.addEventListener('submit', function (e) {
         e.preventDefault();
         fetch(f.action, { method: 'POST', body: new FormData(f), credentials: 'same-origin' })
-            .then(function () { location.href = f.getAttribute('data-back'); });
+            .then(function (r) {
+                if (!r.ok) alert('Không tải lên được (chỉ nhận file ảnh)');
+                location.href = f.getAttribute('data-back');
+            });
     });
 });
