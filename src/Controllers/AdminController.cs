@@ -54,6 +54,10 @@ namespace Project_Website.Controllers
 
         public ActionResult Thong_Ke_Task()
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             string id_user = "";
             if (Session["TaiKhoan"] != null)
             {
@@ -88,6 +92,10 @@ namespace Project_Website.Controllers
 
         public ActionResult Info_User()
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             //lấy id quan_tri
             string id_user = "";
             if (Session["TaiKhoan"] != null)
@@ -103,6 +111,10 @@ namespace Project_Website.Controllers
 
         public ActionResult Info_User_Publish()
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             //lấy id quan_tri
             string id_user = "";
             if (Session["TaiKhoan"] != null)
@@ -184,6 +196,12 @@ namespace Project_Website.Controllers
             }
         }
         #endregion
-        
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

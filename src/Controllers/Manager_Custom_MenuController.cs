@@ -60,7 +60,7 @@ namespace Project_Website.Controllers
                 menu_return += "<ul class=\"tree_menu\">";
                 foreach (var item_menu in menu)
                 {
-                    menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_menu.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_menu.ID + "\"/>" + item_menu.Ten + "</a>";
+                    menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_menu.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_menu.ID + "\"/>" + HttpUtility.HtmlEncode(item_menu.Ten) + "</a>";
                     //lấy submenu cấp 2
                     List<Custom_Menu> sub_menu = (from mn_sub in _DBContext.Custom_Menus where mn_sub.Tinh_trang_xoa == false && item_menu.ID == mn_sub.Submenu select mn_sub).ToList();
 
@@ -69,7 +69,7 @@ namespace Project_Website.Controllers
                         menu_return += "<ul class=\"tree_menu\">";
                         foreach (var item_sub in sub_menu)
                         {
-                            menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_sub.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_sub.ID + "\"/>" + item_sub.Ten + "</a>";
+                            menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_sub.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_sub.ID + "\"/>" + HttpUtility.HtmlEncode(item_sub.Ten) + "</a>";
                             //lấy submenu cấp 3
                             List<Custom_Menu> sub_menu_3 = (from mn_sub_3 in _DBContext.Custom_Menus where mn_sub_3.Tinh_trang_xoa == false && item_sub.ID == mn_sub_3.Submenu select mn_sub_3).ToList();
                             if (sub_menu_3.Count > 0)
@@ -77,7 +77,7 @@ namespace Project_Website.Controllers
                                 menu_return += "<ul class=\"tree_menu\">";
                                 foreach (var item_sub_3 in sub_menu_3)
                                 {
-                                    menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_sub_3.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_sub_3.ID + "\"/>" + item_sub_3.Ten + "</a></li>";
+                                    menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_sub_3.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_sub_3.ID + "\"/>" + HttpUtility.HtmlEncode(item_sub_3.Ten) + "</a></li>";
                                 }
                                 menu_return += "</ul>";
                             }
@@ -120,6 +120,10 @@ namespace Project_Website.Controllers
         [HttpPost, ValidateInput(false)]
         public ActionResult Create(Custom_Menu custom_menu, FormCollection frm, int select_vitrisubmenu, int select_loaimenu, int select_vitrimenu)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (ModelState.IsValid)
             {
 
@@ -164,7 +168,7 @@ namespace Project_Website.Controllers
                 menu_return += "<ul class=\"tree_menu\">";
                 foreach (var item_menu in menu)
                 {
-                    menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_menu.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_menu.ID + "\"/>" + item_menu.Ten + "</a>";
+                    menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_menu.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_menu.ID + "\"/>" + HttpUtility.HtmlEncode(item_menu.Ten) + "</a>";
                     //lấy submenu cấp 2
                     List<Custom_Menu> sub_menu = (from mn_sub in _DBContext.Custom_Menus where mn_sub.Tinh_trang_xoa == false && item_menu.ID == mn_sub.Submenu select mn_sub).ToList();
 
@@ -173,7 +177,7 @@ namespace Project_Website.Controllers
                         menu_return += "<ul class=\"tree_menu\">";
                         foreach (var item_sub in sub_menu)
                         {
-                            menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_sub.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_sub.ID + "\"/>" + item_sub.Ten + "</a>";
+                            menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_sub.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_sub.ID + "\"/>" + HttpUtility.HtmlEncode(item_sub.Ten) + "</a>";
                             //lấy submenu cấp 3
                             List<Custom_Menu> sub_menu_3 = (from mn_sub_3 in _DBContext.Custom_Menus where mn_sub_3.Tinh_trang_xoa == false && item_sub.ID == mn_sub_3.Submenu select mn_sub_3).ToList();
                             if (sub_menu_3.Count > 0)
@@ -181,7 +185,7 @@ namespace Project_Website.Controllers
                                 menu_return += "<ul class=\"tree_menu\">";
                                 foreach (var item_sub_3 in sub_menu_3)
                                 {
-                                    menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_sub_3.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_sub_3.ID + "\"/>" + item_sub_3.Ten + "</a></li>";
+                                    menu_return += "<li><a href=\"" + Url.Action("Edit", "Manager_Custom_Menu", new { id = item_sub_3.ID }) + "\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item_sub_3.ID + "\"/>" + HttpUtility.HtmlEncode(item_sub_3.Ten) + "</a></li>";
                                 }
                                 menu_return += "</ul>";
                             }
@@ -202,6 +206,10 @@ namespace Project_Website.Controllers
         [ValidateInput(false), HttpPost]
         public ActionResult Edit(int id, FormCollection frm, int select_loaimenu, int select_vitrimenu, int select_vitrisubmenu)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             Custom_Menu custom_menu = _DBContext.Custom_Menus.First(o => o.ID == id);
             if (ModelState.IsValid)
             {
@@ -217,7 +225,7 @@ namespace Project_Website.Controllers
 
                 return RedirectToAction("Index", "Manager_Custom_Menu");
             }
-            return View();
+            return Edit(id);
         }
 
         // POST: /Manager_Custom_Menu/Delete/5
@@ -225,6 +233,10 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (select_item != null)
             {
                 foreach (var item in select_item)
@@ -240,6 +252,13 @@ namespace Project_Website.Controllers
             {
                 return RedirectToAction("Index");
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
         }
     }
 

@@ -29,6 +29,8 @@ namespace Project_Website.Controllers
         [ValidateInput(false)]
         public ActionResult Edit(FormCollection frm)
         {
+            if (Session["TaiKhoan"] == null)
+                return RedirectToAction("Login", "Admin");
             var update = _DBContext.Info_Websites.Where(o => o.ID == 1).First();
             if (ModelState.IsValid)
             {
@@ -54,6 +56,13 @@ namespace Project_Website.Controllers
             else {
                 return View();
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

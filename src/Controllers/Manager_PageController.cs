@@ -38,7 +38,7 @@ namespace Project_Website.Controllers
                 table += "<tr class=\"" + save_draft + "\">";
                 table += "<td class=\"checkbox_item\"><input type=\"checkbox\" class=\"select_item\" name=\"select_item\" value=\"" + item.ID + "\"/></td>";
                 table += "<td class=\"center\"><a href=\"" + Url.Action("Edit", "Manager_Page", new { id = item.ID }) + "\"><img width=\"80\" src=\"" + Helper.Setting.Name_Website() + item.Anh_dai_dien + "\" /></a></td>";
-                table += "<td class=\"center\" style=\"text-align:left\"><a href=\"" + Url.Action("Edit", "Manager_Page", new { id = item.ID }) + "\">" + item.Ten_vn + "</a></td>";
+                table += "<td class=\"center\" style=\"text-align:left\"><a href=\"" + Url.Action("Edit", "Manager_Page", new { id = item.ID }) + "\">" + HttpUtility.HtmlEncode(item.Ten_vn) + "</a></td>";
 
                 table += "<td class=\"center\"><i class=\"fa fa-toggle-on\"></i></td>";
                 table += "</tr>";
@@ -73,6 +73,10 @@ namespace Project_Website.Controllers
         [ValidateInput(false)]
         public ActionResult Create(Page page, FormCollection frm, bool Luu_tam)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (ModelState.IsValid)
             {
                 page.Code = "";
@@ -118,6 +122,10 @@ namespace Project_Website.Controllers
         [ValidateInput(false)]
         public ActionResult Edit(int id, FormCollection frm, bool Luu_tam)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             Page page = _DBContext.Pages.Where(o => o.ID == id).First();
             if (ModelState.IsValid)
             {
@@ -147,12 +155,16 @@ namespace Project_Website.Controllers
                 
                 return RedirectToAction("Index", "Manager_Page");
             }
-            return Create();
+            return Edit(id);
         }
 
         [HttpPost]
         public ActionResult Delete(IEnumerable<int> select_item)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (select_item != null)
             {
                 foreach (int id in select_item)
@@ -170,5 +182,11 @@ namespace Project_Website.Controllers
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

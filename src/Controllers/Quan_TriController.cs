@@ -20,9 +20,9 @@ namespace Project_Website.Controllers
 
         public string GetLastID()
         {
-            SqlConnection objCon = new SqlConnection(ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
+            using SqlConnection objCon = new SqlConnection(ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
             objCon.Open();
-            SqlCommand cmd = new SqlCommand("select top 1 Code from Quan_Tris order by Code desc", objCon);
+            using SqlCommand cmd = new SqlCommand("select top 1 Code from Quan_Tris order by Code desc", objCon);
             return (string)cmd.ExecuteScalar();
         }
         public string NextID(string lastID, string prefixID)
@@ -89,6 +89,10 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Create(Quan_Tri quan_tri, FormCollection frm)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             if (string.IsNullOrEmpty(frm["txt_input_hoten"]))
             {
                 ModelState.AddModelError("Ho_ten", "Nhập họ và tên");
@@ -164,6 +168,10 @@ namespace Project_Website.Controllers
                 List<SelectListItem> list = l.Select_Khuvuc();
                 ViewBag.select_khuvuc = list;
                 Quan_Tri chtk = _DBContext.Quan_Tris.Find(id);
+                if (chtk == null)
+                {
+                    return HttpNotFound();
+                }
                 ViewBag.dichpass = l.DecryptText(chtk.Password, true);
                 return View(chtk);
             
@@ -172,6 +180,10 @@ namespace Project_Website.Controllers
         [ValidateInput(false)]
         public ActionResult Edit(int id, FormCollection frm)
         {
+            if (Session["TaiKhoan"] == null)
+            {
+                return RedirectToAction("Login", "Admin");
+            }
             var u = _DBContext.Quan_Tris.First(o => o.ID == id);
             if (string.IsNullOrEmpty(frm["txt_input_hoten"]))
             {
@@ -230,7 +242,6 @@ namespace Project_Website.Controllers
                 string kk = "";
                 kk = Session["TaiKhoan"].ToString();
                 u.Nguoi_tao = kk;
-                u.Ngay_tao = DateTime.Now;
                 u.Tinh_trang_xoa = false;
 
                 UpdateModel(u);
@@ -239,7 +250,14 @@ namespace Project_Website.Controllers
                 return RedirectToAction("Index", "Quan_Tri");
             }
             else
-                return Create();
+                return Edit(id);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
         }
     }
 }
