@@ -33,10 +33,15 @@ namespace Project_Website.Controllers
 				string hienthi_cart = "";
 				double tongall = 0;
                 int sl = 0;
-				foreach (var item in cart.Cart.ListItem)
+				foreach (var item in cart.Cart.ListItem.ToList())
 				{
                     sl++;
 					San_Pham sp = _DBContext.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == item.ID).FirstOrDefault();
+					if (sp == null)
+					{
+						cart.Cart.RemoveFromCart(item.ID);
+						continue;
+					}
                     
 					//hiển thị giỏ hàng
 					double thanhtien = (double)sp.Don_gia * (double)item.So_Luong;
@@ -44,11 +49,11 @@ namespace Project_Website.Controllers
 
                     hienthi_cart += "<td style=\"width: 70px;\" class=\"image\"><a href=\"" + Setting.Name_Website() + "/shop/" + Menu.Menu_Catalog_SanPham(sp.ID) + "/" + sp.Slug + "\">" + "<img width=\"70px\" src=\"" + Setting.Name_Website() + "/" + sp.Anh_dai_dien + "\"></a>" + " </td>";
 
-					hienthi_cart += "<td class=\"name\">" + "<a href=\"" + Setting.Name_Website() + "/shop/" + Menu.Menu_Catalog_SanPham(sp.ID) + "/" + sp.Slug + "\">" + sp.Ten + "</a>";
+					hienthi_cart += "<td class=\"name\">" + "<a href=\"" + Setting.Name_Website() + "/shop/" + Menu.Menu_Catalog_SanPham(sp.ID) + "/" + sp.Slug + "\">" + HttpUtility.HtmlEncode(sp.Ten) + "</a>";
 					hienthi_cart += "<div>" + "</div>";
 					hienthi_cart += "</td>";
 					hienthi_cart += "<td  style=\"width:78px\" class=\"quantity\">";
-					hienthi_cart += "<input style=\"width:46px;float: left;margin-right:5px;text-align: center;\" type=\"number\"  min=\"1\" min=\"50\" onchange=\"return UpdateQuantity(" + item.ID + ",this.value);\" name=\"txt_sl\" value=\"" + item.So_Luong + "\" >";
+					hienthi_cart += "<input style=\"width:46px;float: left;margin-right:5px;text-align: center;\" type=\"number\"  min=\"1\" max=\"50\" onchange=\"return UpdateQuantity(" + item.ID + ",this.value);\" name=\"txt_sl\" value=\"" + item.So_Luong + "\" >";
 					hienthi_cart += " <a style=\"isplay: block;float: left;\" onclick=\"return RemoveFromCart('" + sp.ID + "');\" href=\"javascript:void(0)\"><img alt=\"\" src=\"http://images.example/wp-content/themes/shop-pc/images/giohang/btn_delete.png\"></a>";
 					hienthi_cart += " </td>";
 					hienthi_cart += "<td style=\"width:100px\" class=\"price \">" + String.Format("{0:0,000}", sp.Don_gia) + " VNĐ</td>";
@@ -165,7 +170,7 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Order(Project_Website.Models.Order order, List_Order list_order, FormCollection frm)
         {
-            if (ModelState.IsValid)
+            if (ModelState.IsValid && Session["Cart"] != null && ((Cart)Session["Cart"]).ListItem.Count > 0)
             {
                 order.Ten = frm["txt_ten"];
                 order.Phone = frm["txt_phone"];
@@ -210,7 +215,7 @@ namespace Project_Website.Controllers
                     WebMail.SmtpServer = "mail.shop.example";                    
                     WebMail.SmtpPort = 25;
                     WebMail.UserName = "sale@shop.example";
-                    WebMail.Password = "<SMTP_PASSWORD>";
+                    WebMail.Password = System.Configuration.ConfigurationManager.AppSettings["SmtpPassword"];
                     WebMail.From = "sale@shop.example";
                     WebMail.Send(to: to, subject: "Thông tin liên hệ khách hàng", body: body, isBodyHtml: true);
                     cart.Cart.EmptyCart();//Xoa gio hang
@@ -219,11 +224,12 @@ namespace Project_Website.Controllers
                 catch (Exception ex)
                 {
                     result = ex.Message;
-                    return RedirectToAction("Item", "Cart");
+                    cart.Cart.EmptyCart();//Đơn hàng đã lưu: xoá giỏ hàng dù mail không gửi được
+                    return RedirectToAction("Order_Sucess", "Cart");
                 }
                 
             }
-            return RedirectToAction("Order_Sucess", "Cart");
+            return RedirectToAction("Item", "Cart");
         }
 
         public ActionResult Order_Sucess()
@@ -231,6 +237,12 @@ namespace Project_Website.Controllers
             return View();
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 
 }

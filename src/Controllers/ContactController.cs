@@ -39,5 +39,12 @@ namespace Project_Website.Controllers
             }
             return View();
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

@@ -75,6 +75,11 @@ namespace Project_Website.Controllers
             return View(lookbook);
         }
 
-
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

@@ -86,5 +86,11 @@ namespace Project_Website.Controllers
             return PartialView("Fontend/_Partial_Footer", list_info);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

@@ -24,5 +24,12 @@ namespace Project_Website.Controllers
             int pageNumber = (page ?? 1);
             return View(service.ToPagedList(pageNumber, pageSize));
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

@@ -60,5 +60,12 @@ namespace Project_Website.Controllers
                 return RedirectToAction("Not_Found", "Page");
             }
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

@@ -32,6 +32,10 @@ namespace Project_Website.Controllers
         public ActionResult Categories(int? page,string category_name)
         {
             var thumuc = _DBContext.Danh_Mucs.FirstOrDefault(o => o.Slug_vn == category_name);
+            if (thumuc == null)
+            {
+                return RedirectToAction("Not_Found", "Page");
+            }
             ViewBag.hienthi_thumuc = thumuc.Ten_vn;
             ViewBag.hienthi_id = thumuc.ID;
 
@@ -50,6 +54,13 @@ namespace Project_Website.Controllers
             // the lookup.
             var detail_service = _DBContext.Tin_Tucs.FirstOrDefault(o => o.Slug_vn == alias);
             return View(detail_service);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

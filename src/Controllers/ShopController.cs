@@ -49,5 +49,12 @@ namespace Project_Website.Controllers
             ViewBag.list_mau = _DBContext.Mau_San_Phams.Where(m => m.Tinh_trang_xoa == false && m.ID_ForeignKey_SanPham == san_pham.ID).OrderBy(m => m.ID).ToList();
             return View(san_pham);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

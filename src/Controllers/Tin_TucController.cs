@@ -22,5 +22,12 @@ namespace Project_Website.Controllers
             }
             return View(tin_tuc);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _DBContext.Dispose();
+            base.Dispose(disposing);
+        }
     }
 }

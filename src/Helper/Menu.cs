@@ -8,14 +8,14 @@ namespace Project_Website.Helper
 {
     /// <summary>
     /// Static helpers that build HTML strings from the category, post, product and size tables.
-    /// Each call opens its own SystemDBContext, and the recursive helpers open a new one and query
-    /// again at every level of the tree.
+    /// Each call opens its own SystemDBContext and disposes it on return, and the recursive helpers
+    /// open a new one and query again at every level of the tree.
     /// </summary>
     public class Menu
     {
         public static string Tree_Show_Danh_Muc(int parent = 0)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             string _html = "";
             _html += "<ul class=\"nav navbar-nav verticalmenu\">";
             string name_meu_cap = "";
@@ -24,7 +24,7 @@ namespace Project_Website.Helper
             List<Danh_Muc> list = db.Danh_Mucs.Where(dm => dm.Tinh_trang_xoa == false && dm.Vi_tri_menu == 1 && dm.ID_menu_cap == 0).OrderBy(dm => dm.ID).ToList();
             foreach (var data in list)
             {
-                _html += "<li class=\"parent dropdown\"><a <a class=\"dropdown-toggle\" data-toggle=\"dropdown\" href=\"" + Setting.Name_Website() + "/shop/" + HttpUtility.HtmlEncode(data.Slug_vn) + "\"><span class=\"menu-title\">" + HttpUtility.HtmlEncode(data.Ten_vn) + "</span><b class=\"caret\"></b></a>";
+                _html += "<li class=\"parent dropdown\"><a class=\"dropdown-toggle\" data-toggle=\"dropdown\" href=\"" + Setting.Name_Website() + "/shop/" + HttpUtility.HtmlEncode(data.Slug_vn) + "\"><span class=\"menu-title\">" + HttpUtility.HtmlEncode(data.Ten_vn) + "</span><b class=\"caret\"></b></a>";
                 // Renders only the direct children of each head. Deeper levels never reach the
                 // public dropdown.
                 _html += List_Tree_Show_Danh_Muc(data.ID);
@@ -35,7 +35,7 @@ namespace Project_Website.Helper
         }
         public static string List_Tree_Show_Danh_Muc(int parent = 0)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             string _html = "";
 
             // The filter already limits rows to this parent. A head with no children still gets
@@ -88,7 +88,7 @@ namespace Project_Website.Helper
         }
         public static string List_Tree_Danh_Muc(int parent = 0, int id = 0)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             string _html = "";
 
             // Every level reloads all live categories of this position and keeps those whose
@@ -114,7 +114,7 @@ namespace Project_Website.Helper
 
         public static string Tree_Combo_Danh_Muc(int parent = 0, int id_vitri = 0, int id_menu_cap = 0)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             string _html = "";
             var list_danh_mucs = db.Danh_Mucs.Where(dm => dm.Tinh_trang_xoa == false && dm.Vi_tri_menu == id_vitri).ToList();
                 _html += "<ul class=\"tree_menucombobox\">";
@@ -144,7 +144,7 @@ namespace Project_Website.Helper
 
         public static string Name_Menu_Catalog_TinTuc(int id)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             var tin_tuc = db.Tin_Tucs.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
             string _html = "";
             var Catalogs = (from mn in db.Danh_Mucs
@@ -175,7 +175,7 @@ namespace Project_Website.Helper
         }
         public static string Menu_Catalog_TinTuc(int id)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             var tin_tuc = db.Tin_Tucs.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
             string _html = "";
             var Catalogs = (from mn in db.Danh_Mucs
@@ -198,7 +198,7 @@ namespace Project_Website.Helper
 
         public static string Menu_TinTuc(int id)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             var tin_tuc = db.Tin_Tucs.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
             string _html = "";
             var Catalogs = (from mn in db.Danh_Mucs
@@ -223,7 +223,7 @@ namespace Project_Website.Helper
 
         public static string Tree_Catalog_Tin_Tuc(int parent = 0,int id_vitri=0, int id = 0)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             string _html = "";
             var list_danh_mucs = db.Danh_Mucs.Where(dm => dm.Tinh_trang_xoa == false && dm.Vi_tri_menu == id_vitri).ToList();
             // Loaded at each level. With no live post (id 0 on the create form), no box is
@@ -263,7 +263,7 @@ namespace Project_Website.Helper
         //San pham 
         public static string Create_SanPham(int parent = 0, int id = 0)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             string _html = "";
             var list_danh_mucs = db.Danh_Mucs.Where(dm => dm.Tinh_trang_xoa == false && dm.Vi_tri_menu == id).ToList();
            
@@ -284,7 +284,7 @@ namespace Project_Website.Helper
         }
         public static string Edit_Menu_SanPham(int parent = 0, int id = 0, int id_post = 0)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             var paper = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id_post).FirstOrDefault();
             var list_danh_mucs = db.Danh_Mucs.Where(dm => dm.Tinh_trang_xoa == false && dm.Vi_tri_menu == id).ToList();
             string _html = "";
@@ -317,7 +317,7 @@ namespace Project_Website.Helper
         }
         public static string Name_Menu_Catalog_SanPham(int id)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             var paper = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
             string _html = "";
             var Catalogs = (from mn in db.Danh_Mucs
@@ -341,7 +341,7 @@ namespace Project_Website.Helper
         }
         public static string Menu_Catalog_SanPham(int id)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             var paper = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
             string _html = "";
             var Catalogs = (from mn in db.Danh_Mucs
@@ -363,7 +363,7 @@ namespace Project_Website.Helper
         }
         public static string Menu_SanPham(int id)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             var paper = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
             string _html = "";
             var Catalogs = (from mn in db.Danh_Mucs
@@ -390,7 +390,7 @@ namespace Project_Website.Helper
         // Size
         public static string Size_SanPham(int parent = 0, int id_post = 0,bool show=false)
         {
-            SystemDBContext db = new SystemDBContext();
+            using SystemDBContext db = new SystemDBContext();
             string _html = "";
             var sanpham = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id_post).FirstOrDefault();
             var size = db.Sizes.Where(dm => dm.Tinh_trang_xoa == false).ToList();
