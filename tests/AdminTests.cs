@@ -57,10 +57,13 @@ public class AdminTests
 
         var edit = admin.Page("/Quan_Tri/Edit/" + row.Groups[2].Value);
         Assert.Equal(2, Regex.Matches(edit, "type=\"password\" name=\"txt_input_\\w+\" value=\"pw1\"").Count);
-        // A refused edit renders the Edit view again, with no model (the action returns Create()).
+        Assert.Equal(HttpStatusCode.NotFound, admin.Get("/Quan_Tri/Edit/999999").StatusCode);
+        // A refused edit shows the account's edit form again, with the error.
         var refusedEdit = admin.Post("/Quan_Tri/Edit/" + row.Groups[2].Value, Form("pw3", "pw4"));
         Assert.Equal(HttpStatusCode.OK, refusedEdit.StatusCode);
-        Assert.Contains("Password không giống nhau", WebUtility.HtmlDecode(refusedEdit.Content.ReadAsStringAsync().Result));
+        var refusedForm = WebUtility.HtmlDecode(refusedEdit.Content.ReadAsStringAsync().Result);
+        Assert.Contains("Password không giống nhau", refusedForm);
+        Assert.Contains("value=\"" + email + "\"", refusedForm);
         Site.AssertRedirect(admin.Post("/Quan_Tri/Edit/" + row.Groups[2].Value, Form("pw3", "pw3")), "/Quan_Tri");
         Site.AssertRedirect(new Site().Post("/Admin/Login", ("txt_taikhoan", email), ("txt_matkhau", "pw3")), "/Admin");
     }
@@ -76,6 +79,7 @@ public class AdminTests
             ("txt_input_ten", ten), ("txt_input_mota", "mô tả"), ("txt_input_trichdan", "trích"), ("txt_input_tenbutton", "Xem"),
             ("txt_input_link", "/shop/"), ("Thumbnail_Input", "File/" + ten + ".jpg"), ("select_menu", "2"), ("select_style", "3") };
         Site.AssertRedirect(admin.Post("/" + c + "/Create", Form(name)), "/" + c);
+        Site.AssertRedirect(admin.Post("/" + c + "/Create", Form(name + "n")), "/" + c);
         var id = RowId(admin.Text("/" + c), name);
         Assert.NotEqual("", id);
 
@@ -83,10 +87,46 @@ public class AdminTests
         Assert.Contains("value=\"File/" + name + ".jpg\"", edit);
         if (c == "Manager_Banner") Assert.Contains("<option value=\"3\" selected=\"selected\">", edit);
         Site.AssertRedirect(admin.Post("/" + c + "/Edit/" + id, Form(name + "b")), "/" + c);
-        Assert.Equal(id, RowId(admin.Text("/" + c), name + "b"));
+        var list = admin.Text("/" + c);
+        Assert.Equal(id, RowId(list, name + "b"));
+        // The list stays newest first: an edit keeps the creation date.
+        Assert.True(list.IndexOf(name + "n") < list.IndexOf(name + "b"));
 
-        Site.AssertRedirect(admin.Post("/" + c + "/Delete", ("select_item", id)), "/" + c);
+        Site.AssertRedirect(admin.Post("/" + c + "/Delete", ("select_item", id), ("select_item", RowId(list, name + "n"))), "/" + c);
         Assert.DoesNotContain(name, admin.Text("/" + c));
+    }
+
+    [Fact]
+    public void Forms_sent_after_logout_go_to_login_and_change_nothing()
+    {
+        var admin = Site.Admin();
+        var name = Site.Unique("ten");
+        Site.AssertRedirect(admin.Post("/Manager_Banner/Create", ("txt_input_ten", name), ("Thumbnail_Input", ""), ("select_menu", "1")), "/Manager_Banner");
+        var id = RowId(admin.Text("/Manager_Banner"), name);
+        var gone = Site.Admin();
+        Site.AssertRedirect(gone.Get("/Admin/Logout"), "/");
+
+        // Every field that the actions bind, so each one reaches its own code.
+        (string, string)[] form = { ("id", id), ("IDSPLQ", id), ("txt_id", id), ("select_item", id), ("Luu_tam", "false"), ("select_loaimenu", "1"),
+            ("select_vitrimenu", "1"), ("select_vitrisubmenu", "0"), ("select_menu", "1"), ("txt_input_ten", "x"), ("txt_input_pass", "x"), ("txt_input_repass", "x") };
+        var actions = new[] { "Manager_Banner/Create", "Manager_Banner/Edit/" + id, "Manager_Banner/Delete", "Manager_Contact/Delete",
+            "Manager_Danh_Muc/Create", "Manager_Danh_Muc/Edit/" + id, "Manager_Danh_Muc/Delete", "Manager_Order/Delete",
+            "Manager_Logo/Create", "Manager_Logo/Edit/" + id, "Manager_Logo/Delete", "Manager_Newsletter/Delete", "Manager_InfoWebsite/Edit",
+            "Manager_Custom_Menu/Create", "Manager_Custom_Menu/Edit/" + id, "Manager_Custom_Menu/Delete",
+            "Manager_Page/Create", "Manager_Page/Edit/" + id, "Manager_Page/Delete", "Quan_Tri/Create", "Quan_Tri/Edit/" + id,
+            "Manager_San_Pham/Create", "Manager_San_Pham/Edit/" + id, "Manager_San_Pham/Create_Color", "Manager_San_Pham/Delete_Color",
+            "Manager_San_Pham/Upload_Album_San_Pham", "Manager_San_Pham/Delete_Album_San_Pham", "Manager_San_Pham/Delete",
+            "Manager_San_Pham/Add_SanPham_LienQuan", "Manager_San_Pham/Delete_SanPham_LienQuan",
+            "Manager_Tin_Tuc/Create", "Manager_Tin_Tuc/Edit/" + id, "Manager_Tin_Tuc/Delete", "Manager_Tin_Tuc/Add_SanPham_LienQuan",
+            "Manager_Tin_Tuc/Delete_SanPham_LienQuan", "Manager_Tin_Tuc/Upload_Album_Lookbook/" + id, "Manager_Tin_Tuc/Delete_Album_Lookbook" };
+        foreach (var action in actions.Select(a => "/" + a).Concat(new[] { "/Admin/Thong_Ke_Task", "/Admin/Info_User", "/Admin/Info_User_Publish" }))
+        {
+            var r = action.StartsWith("/Admin/") ? gone.Get(action) : gone.Post(action, form);
+            Assert.True(r.StatusCode == HttpStatusCode.Found && r.Headers.Location?.OriginalString == "/Admin/Login", action + ": " + r.StatusCode);
+        }
+
+        Assert.Equal(id, RowId(admin.Text("/Manager_Banner"), name));
+        Site.AssertRedirect(admin.Post("/Manager_Banner/Delete", ("select_item", id)), "/Manager_Banner");
     }
 
     [Fact]
@@ -109,6 +149,8 @@ public class AdminTests
         Assert.Equal(unread + 1, Count(admin, "ordermoi"));
 
         var id = Regex.Match(admin.AllPages("/Manager_Order"), "<td>(\\d+)</td>\\s*<td>" + buyer + "</td>").Groups[1].Value;
+        // The order still shows a product deleted since it was bought.
+        Site.AssertRedirect(admin.Post("/Manager_San_Pham/Delete", ("select_item", productId)), "/Manager_San_Pham");
         var detail = admin.Text("/Manager_Order/Detail/" + id);
         Assert.Contains("Huế", detail);
         Assert.Matches("<td>" + product + "</td><td class=\"center\">2</td><td class=\"center\">1[,.]500</td><td class=\"center\">3[,.]000</td>", detail);

@@ -86,6 +86,40 @@ public class CatalogTests
     }
 
     [Fact]
+    public void Names_with_markup_are_shown_as_text()
+    {
+        var s = Site.Admin();
+        var u = Site.Unique("");
+        string name = "Áo <b>" + u + "</b>", shown = "&lt;b&gt;" + u + "&lt;/b&gt;";
+        void Shown(string html) { Assert.Contains(shown, html); Assert.DoesNotContain(" <b>" + u, html); }
+
+        var product = NewProduct(s, name);
+        Shown(s.Json("/Manager_San_Pham/Search", ("title", u)).GetProperty("table").GetString());
+        Shown(s.Json("/Manager_San_Pham/Add_SanPham_LienQuan", ("ID", product), ("IDSPLQ", product)).GetProperty("Result").GetString());
+        // The quick view of a product with no colour yet.
+        Shown(new Site().Json("/Manager_San_Pham/Detail_Products", ("id", product)).GetProperty("html").GetString());
+
+        Site.AssertRedirect(s.Post("/Manager_Page/Create", ("title_post", name), ("editor_post_main", "x"), ("txt_mota", ""),
+            ("Thumbnail_Input", ""), ("Luu_tam", "false")), "/Manager_Page");
+        Shown(s.Json("/Manager_Page/Search", ("title", u)).GetProperty("table").GetString());
+        Site.AssertRedirect(s.Post("/Manager_Tin_Tuc/Create", ("title_post", name), ("check_menu", "false"), ("editor_post_main", "x"),
+            ("txt_mota", ""), ("Thumbnail_Input", ""), ("Luu_tam", "false")), "/Manager_Tin_Tuc");
+        Shown(s.Json("/Manager_Tin_Tuc/Search", ("title", u)).GetProperty("DataResponse").GetString());
+
+        Site.AssertRedirect(s.Post("/Manager_Custom_Menu/Create", ("txt_input_ten", name), ("txt_input_link", "/"), ("select_loaimenu", "2"),
+            ("select_vitrimenu", "3"), ("select_vitrisubmenu", "0")), "/Manager_Custom_Menu");
+        var tree = s.Page("/Manager_Custom_Menu");
+        Shown(tree);
+        var menu = Find(tree, "Edit/(\\d+)\"><input[^>]*/>[^<]*" + Regex.Escape(shown));
+        Shown(s.Page("/Manager_Custom_Menu/Edit/" + menu));
+
+        s.Post("/Manager_San_Pham/Delete", ("select_item", product));
+        s.Post("/Manager_Page/Delete", ("select_item", Find(s.Json("/Manager_Page/Search", ("title", u)).GetProperty("table").GetString(), "Edit/(\\d+)")));
+        s.Post("/Manager_Tin_Tuc/Delete", ("select_item", Find(s.Json("/Manager_Tin_Tuc/Search", ("title", u)).GetProperty("DataResponse").GetString(), "Edit/(\\d+)")));
+        s.Post("/Manager_Custom_Menu/Delete", ("select_item", menu));
+    }
+
+    [Fact]
     public void Custom_menu_with_submenu_edits_and_deletes()
     {
         var s = Site.Admin();
@@ -184,6 +218,7 @@ public class CatalogTests
             var r = s.Upload("/Manager_Tin_Tuc/Upload_Album_Lookbook/" + id, Png, name);
             Assert.Equal("{\"name\":\"" + name + "\",\"type\":\"image/png\",\"size\":\"" + Png.Length + "\"}", r.Content.ReadAsStringAsync().Result);
         }
+        Assert.Equal(HttpStatusCode.InternalServerError, s.Upload("/Manager_Tin_Tuc/Upload_Album_Lookbook/" + id, "ghi chú"u8.ToArray(), "ghi-chu.txt").StatusCode);
         var images = Regex.Matches(s.Text("/Manager_Tin_Tuc/Edit/" + id), "<img src=\"/(File/Manager/Lookbook/" + id + "/[^\"]+)\"[^>]*></a><a href=\"\" class=\"gallery-delete\" id=\"(\\d+)\"");
         Assert.Equal(2, images.Count);
         Assert.Equal(Png, s.Get("/" + images[0].Groups[1].Value).Content.ReadAsByteArrayAsync().Result);
@@ -204,6 +239,9 @@ public class CatalogTests
         var again = s.Json("/Manager_Tin_Tuc/Add_SanPham_LienQuan", ("ID", id), ("IDSPLQ", product.Value));
         Assert.Equal("Error", again.GetProperty("AccessResponse").GetString());
         var link = Find(Text(added, "DataResponse"), "class=\"splq-delete click_delete\" data-id=\"(\\d+)\"");
+        // The list leaves out a product deleted since.
+        s.Post("/Manager_San_Pham/Delete", ("select_item", productId));
+        Assert.DoesNotContain(product.Text, Text(s.Json("/Manager_Tin_Tuc/Add_SanPham_LienQuan", ("ID", id), ("IDSPLQ", product.Value)), "DataResponse"));
         var dropped = s.Json("/Manager_Tin_Tuc/Delete_SanPham_LienQuan", ("id", link));
         Assert.Equal("Success", dropped.GetProperty("AccessResponse").GetString());
         Assert.DoesNotContain("click_delete\" data-id=\"" + link + "\"", Text(dropped, "DataResponse"));
@@ -230,6 +268,7 @@ public class CatalogTests
         var id = Find(r.Headers.Location.OriginalString, "^/Manager_San_Pham/Edit/(\\d+)$");
         Assert.Contains(">" + title + "</a>", s.Text("/Manager_San_Pham"));
         var edit = s.Text("/Manager_San_Pham/Edit/" + id);
+        Assert.Equal(HttpStatusCode.NotFound, s.Get("/Manager_San_Pham/Edit/999999").StatusCode);
         Assert.Contains("checked class=\"select_item\" name=\"select_item\" value=\"" + code + "\"", edit);
         Assert.Contains("checked class=\"txt_size\" name=\"txt_size\" value=\"" + sizes[1] + "\"", edit);
         Assert.Contains("name=\"txt_slug\" value=\"giay-da-" + title.Substring(title.Length - 8) + "\"", edit);
@@ -251,6 +290,8 @@ public class CatalogTests
         Assert.Contains("name=\"txt_mamau\" value=\"ff0000\"", upload);
         r = s.Upload("/Manager_San_Pham/Upload_Album_San_Pham", Png, "red.png", ("txt_id", colour), ("txt_code_folder", folder), ("txt_mamau", "ff0000"));
         Assert.Contains("\"name\":\"red.png\"", r.Content.ReadAsStringAsync().Result);
+        r = s.Upload("/Manager_San_Pham/Upload_Album_San_Pham", "ghi chú"u8.ToArray(), "ghi-chu.txt", ("txt_id", colour), ("txt_code_folder", folder), ("txt_mamau", "ff0000"));
+        Assert.Equal(HttpStatusCode.InternalServerError, r.StatusCode);
         var image = Find(s.Text("/Manager_San_Pham/Edit/" + id), "src=\"/File/Manager/Shop/" + folder + "/Album/ff0000/[^\"]+\" width=\"50px\" /></a><a href=\"\" class=\"gallery-delete\" id=\"(\\d+)\"");
         s.Json("/Manager_San_Pham/Delete_Album_San_Pham", ("id", image));
         Assert.DoesNotContain("class=\"gallery-delete\" id=\"" + image + "\"", s.Text("/Manager_San_Pham/Edit/" + id));
@@ -267,6 +308,9 @@ public class CatalogTests
         Assert.Equal("Success", added.GetProperty("Status").GetString());
         Assert.Contains("<td class=\"center\">" + other + "</td>", Text(added, "Result"));
         Assert.Equal("Error", s.Json("/Manager_San_Pham/Add_SanPham_LienQuan", ("ID", id), ("IDSPLQ", otherId)).GetProperty("Status").GetString());
+        // The list leaves out a product deleted since.
+        s.Post("/Manager_San_Pham/Delete", ("select_item", otherId));
+        Assert.DoesNotContain(other, Text(s.Json("/Manager_San_Pham/Add_SanPham_LienQuan", ("ID", id), ("IDSPLQ", otherId)), "Result"));
         var dropped = s.Json("/Manager_San_Pham/Delete_SanPham_LienQuan", ("id", Find(Text(added, "Result"), "data-id=\"(\\d+)\"")));
         Assert.Equal("", dropped.GetProperty("Result").GetString());
 

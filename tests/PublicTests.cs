@@ -58,6 +58,7 @@ public class PublicTests
         var home = new Site().Text("/");
         Assert.Contains("<a href=\"/shop/" + cat.ToLower() + "/\">" + cat + "</a>", home);
         Assert.Contains("/shop/" + cat.ToLower() + "\"><span class=\"menu-title\">" + cat + "</span>", home);
+        Assert.DoesNotContain("<a <a", home);
         Assert.Contains("<h3>" + banner + "</h3>", home);
         Assert.Contains("<a href=\"/shop/\">Xem " + banner + "</a>", home);
         Assert.Contains("<a href=\"/page/" + footer + "/\">" + footer + "</a>", Regex.Match(home, "<ul class=\"footer3\">.*?</ul>").Value);
@@ -120,6 +121,7 @@ public class PublicTests
         Assert.Equal(4, site.Json("/Cart/View_Cart_Express").GetProperty("b").GetDouble());
         var item = site.Text("/Cart/Item");
         Assert.Contains("UpdateQuantity(" + a + ",this.value);\" name=\"txt_sl\" value=\"3\"", item);
+        Assert.Contains("min=\"1\" max=\"50\"", item);
         Assert.Contains("470,000 VNĐ</strong>", item);
 
         site.Json("/Cart/UpdateQuantity", ("ID", a), ("So_Luong", "5"));
@@ -128,6 +130,9 @@ public class PublicTests
         item = site.Text("/Cart/Item");
         Assert.DoesNotContain("UpdateQuantity(" + a + ",", item);
         Assert.Contains("20,000 VNĐ</strong>", item);
+        // A product deleted since it was put in the cart leaves the cart.
+        admin.Post("/Manager_San_Pham/Delete", ("select_item", b));
+        Assert.DoesNotContain("UpdateQuantity(" + b + ",", site.Text("/Cart/Item"));
 
         Assert.Equal(0, site.Json("/Cart/Empty").GetProperty("result").GetInt32());
         Site.AssertRedirect(site.Get("/Cart/Item"), "/shop");
@@ -173,6 +178,12 @@ public class PublicTests
         Assert.Contains(customer, order);
         Assert.Matches("<td>" + a + "</td><td class=\"center\">2</td>", order);
         Assert.Matches("<td>" + b + "</td><td class=\"center\">1</td>", order);
+
+        // With the cart now empty, a second order is not saved.
+        var again = Site.Unique("Khach");
+        Site.AssertRedirect(site.Post("/Cart/Order", ("txt_ten", again), ("txt_phone", "0900000000"), ("txt_diachi", "Hà Nội"),
+            ("txt_email", again + "@example.com"), ("txt_ghichu", "")), "/Cart/Item");
+        Assert.DoesNotContain(again, admin.AllPages("/Manager_Order"));
     }
 
     [Fact]
@@ -257,6 +268,7 @@ public class PublicTests
         Assert.Contains(link, category);
         Assert.Contains(hidden, category);
         Assert.Contains("<p>Nội dung " + title + "</p>", site.Text("/our-services/" + cat.ToLower() + "/" + title.ToLower() + "/"));
+        Site.AssertRedirect(site.Get("/our-services/no-such-category/"), "/404-not-found");
     }
 
     [Fact]
