@@ -77,7 +77,7 @@ namespace Project_Website.Controllers
         public JsonResult AddToCart(int ID, int So_Luong)
         {
             Cart cart = new Cart();
-            var reset = new { result = 1, message = "Fail" };
+            var rs = new { result = 1, message = "Fail" };
             var sp = _DBContext.San_Phams.FirstOrDefault(x => x.ID == ID);
             if (sp != null)
             {
@@ -86,7 +86,7 @@ namespace Project_Website.Controllers
                 {
                     cartsession = new Cart();
                 }
-                var ListItem = new CartItem
+                var item = new CartItem
                 {
                     ID = sp.ID,
                     Mau = "",
@@ -94,11 +94,11 @@ namespace Project_Website.Controllers
                     So_Luong = So_Luong,
                     Tong_Gia = So_Luong * sp.Don_gia
                 };
-                cartsession.AddToCart(ListItem, So_Luong);
+                cartsession.AddToCart(item, So_Luong);
                 Session["Cart"] = cartsession;
-                reset = new { result = 0, message = "Success" };
+                rs = new { result = 0, message = "Success" };
             }
-            return Json(reset);
+            return Json(rs);
         }
 
 		//Xóa giỏ hàng bằng Ajax

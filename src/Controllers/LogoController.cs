@@ -18,11 +18,11 @@ namespace Project_Website.Controllers
         public ActionResult Index(int? page)
         {
             // All non-deleted logos are loaded, newest ID first, before paging.
-            List<Logo> service = (from i in _DBContext.Logos where i.Tinh_trang_xoa == false  orderby i.ID descending select i).ToList();
+            List<Logo> list_logo = (from i in _DBContext.Logos where i.Tinh_trang_xoa == false  orderby i.ID descending select i).ToList();
             // Ten per page, so page 3 shows logos 21–30. A missing page means page 1.
             int pageSize = 10; // số mục hiển thị trên mỗi trang
             int pageNumber = (page ?? 1);
-            return View(service.ToPagedList(pageNumber, pageSize));
+            return View(list_logo.ToPagedList(pageNumber, pageSize));
         }
 
         protected override void Dispose(bool disposing)

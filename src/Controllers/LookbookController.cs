@@ -18,10 +18,10 @@ namespace Project_Website.Controllers
         {
             try
             {
-                var list_mnshop = _DBContext.Tin_Tucs.Where(i => i.Tinh_trang_xoa == false && i.Code.Contains("MN00022")).OrderByDescending(i => i.ID).ToList();
+                var list_lookbook = _DBContext.Tin_Tucs.Where(i => i.Tinh_trang_xoa == false && i.Code.Contains("MN00022")).OrderByDescending(i => i.ID).ToList();
                 int pageSize = 10;
                 int pageNumber = (page ?? 1);
-                return View(list_mnshop.ToPagedList(pageNumber, pageSize));
+                return View(list_lookbook.ToPagedList(pageNumber, pageSize));
             }
             catch (Exception)
             {

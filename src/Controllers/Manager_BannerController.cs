@@ -22,10 +22,10 @@ namespace Project_Website.Controllers
             }
             else
             {
-                var list_mnshop = _DBContext.Banners.Where(i => i.Tinh_trang_xoa == false).OrderByDescending(i => i.Ngay_tao).ToList();
+                var list_banner = _DBContext.Banners.Where(i => i.Tinh_trang_xoa == false).OrderByDescending(i => i.Ngay_tao).ToList();
                 int pageSize = 10;
                 int pageNumber = (page ?? 1);
-                return View(list_mnshop.ToPagedList(pageNumber, pageSize));
+                return View(list_banner.ToPagedList(pageNumber, pageSize));
             }
         }
 

@@ -112,12 +112,12 @@ namespace Project_Website.Controllers
                     }
                 }
                 danh_muc.ID_menu_cap = int.Parse(chuoiCheck);
-                string level_admin = "";
+                string nguoi_tao = "";
                 if (Session["TaiKhoan"] != null)
                 {
-                    level_admin = Session["TaiKhoan"].ToString();
+                    nguoi_tao = Session["TaiKhoan"].ToString();
                 }
-                danh_muc.Nguoi_tao = level_admin;
+                danh_muc.Nguoi_tao = nguoi_tao;
                 danh_muc.Ngay_tao = System.DateTime.Now;
                 danh_muc.Tinh_trang_xoa = false;
                 _DBContext.Danh_Mucs.Add(danh_muc);

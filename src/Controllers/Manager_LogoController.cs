@@ -51,12 +51,12 @@ namespace Project_Website.Controllers
                 logo.Button = frm["txt_input_tenbutton"];
                 logo.Link = frm["txt_input_link"];
                 logo.Images = frm["Thumbnail_Input"];
-                string level_admin="";
+                string nguoi_tao="";
                 if (Session["TaiKhoan"] != null)
                 {
-                    level_admin= Session["TaiKhoan"].ToString();
+                    nguoi_tao= Session["TaiKhoan"].ToString();
                 }
-                logo.Nguoi_tao = level_admin;
+                logo.Nguoi_tao = nguoi_tao;
                 logo.Ngay_tao = System.DateTime.Now;
                 logo.Tinh_trang_xoa = false;
                 _DBContext.Logos.Add(logo);
@@ -91,12 +91,12 @@ namespace Project_Website.Controllers
                 update.Button = frm["txt_input_tenbutton"];
                 update.Link = frm["txt_input_link"];
                 update.Images = frm["Thumbnail_Input"];
-                string level_admin = "";
+                string nguoi_tao = "";
                 if (Session["TaiKhoan"] != null)
                 {
-                    level_admin = Session["TaiKhoan"].ToString();
+                    nguoi_tao = Session["TaiKhoan"].ToString();
                 }
-                update.Nguoi_tao = level_admin;
+                update.Nguoi_tao = nguoi_tao;
                 update.Tinh_trang_xoa = false;
                 UpdateModel(update);
                 _DBContext.SaveChanges();

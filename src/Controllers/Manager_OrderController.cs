@@ -24,9 +24,9 @@ namespace Project_Website.Controllers
             List<Order> modelList = _DBContext.Orders
                                                   .Where(i => i.Tinh_trang_xoa == false)
                                                   .ToList();
-            int PageSize = 10;
-            int i = (page ?? 1);
-            return View(modelList.ToPagedList(i, PageSize));
+            int pageSize = 10;
+            int pageNumber = (page ?? 1);
+            return View(modelList.ToPagedList(pageNumber, pageSize));
             
         }
 

@@ -55,9 +55,9 @@ namespace Project_Website.Controllers
                 return RedirectToAction("Login", "Admin");
             }
             List<Page> modelList = _DBContext.Pages.Where(i=>i.Tinh_trang_xoa == false).OrderByDescending(i=>i.Ngay_tao).ToList();
-            int PageSize = 10;
-            int i = (page ?? 1);
-            return View(modelList.ToPagedList(i, PageSize));
+            int pageSize = 10;
+            int pageNumber = (page ?? 1);
+            return View(modelList.ToPagedList(pageNumber, pageSize));
         }
 
         public ActionResult Create()

@@ -52,9 +52,9 @@ namespace Project_Website.Controllers
         }
         public String Tao_Ma_SP()
         {
-            string GetLast = GetLastID();
-            string nexid = NextID(GetLast, "SP");
-            return nexid;
+            string lastID = GetLastID();
+            string nextID = NextID(lastID, "SP");
+            return nextID;
 
         }
 
@@ -128,11 +128,11 @@ namespace Project_Website.Controllers
         {
             if (Session["TaiKhoan"] == null)
                 return RedirectToAction("Login", "Admin");
-            var tintuc = _DBContext.San_Phams.Where(i => i.Tinh_trang_xoa == false).OrderByDescending(i => i.Ngay_tao).ToList();
-            int pagenumber = 10;
-            int pageindex = (page ?? 1);
+            var list_sp = _DBContext.San_Phams.Where(i => i.Tinh_trang_xoa == false).OrderByDescending(i => i.Ngay_tao).ToList();
+            int pageSize = 10;
+            int pageNumber = (page ?? 1);
 
-            return View(tintuc.ToPagedList(pageindex, pagenumber));
+            return View(list_sp.ToPagedList(pageNumber, pageSize));
         }
 
         public ActionResult Create()
@@ -160,12 +160,12 @@ namespace Project_Website.Controllers
             }
             string folder = (Guid.NewGuid().ToString("N"));
 
-            string tieldPath = Server.MapPath("~/File/Manager/Shop/" + folder + "/");
+            string folderPath = Server.MapPath("~/File/Manager/Shop/" + folder + "/");
             //Tạo Thư Mục File chứa ảnh bài viết
-            if (!Directory.Exists(tieldPath))
+            if (!Directory.Exists(folderPath))
             {
 
-                Directory.CreateDirectory(tieldPath);
+                Directory.CreateDirectory(folderPath);
 
             }
 
@@ -407,13 +407,13 @@ namespace Project_Website.Controllers
 
             ViewBag.mamau = mausp.Ma_mau;
 
-            var id_sp = _DBContext.San_Phams.Where(i => i.ID == ID_SanPham).FirstOrDefault();
+            var san_pham = _DBContext.San_Phams.Where(i => i.ID == ID_SanPham).FirstOrDefault();
             //Lưu ID bài viết
-            ViewBag.id_sp = id_sp.ID;
+            ViewBag.id_sp = san_pham.ID;
 
-            ViewBag.ten_sp = id_sp.Ten;
+            ViewBag.ten_sp = san_pham.Ten;
 
-            ViewBag.folder = id_sp.Folder;
+            ViewBag.folder = san_pham.Folder;
             return View();
 
         }
@@ -457,7 +457,7 @@ namespace Project_Website.Controllers
                         var hpf = this.Request.Files[file];
                         if (hpf != null && hpf.ContentLength > 0 && l.La_File_Anh(hpf.FileName))
                         {
-                            var tieldPath = Server.MapPath("~/File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/");
+                            var folderPath = Server.MapPath("~/File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/");
 
                             // Add upload hinh anh
 
@@ -479,7 +479,7 @@ namespace Project_Website.Controllers
 
                             var path = "";
                             // Ghi đè bằng đường dẫn vật lý và đường dẫn File
-                            path = Path.Combine(tieldPath, physicalPath);
+                            path = Path.Combine(folderPath, physicalPath);
                             //Move to Physical Path
                             hpf.SaveAs(path);
 
@@ -494,18 +494,18 @@ namespace Project_Website.Controllers
                             image_group.All_File = path_file.ToString();
                             if ((hpf.ContentLength) > 1073741824)
                             {
-                                float abc = hpf.ContentLength / 1073741824f;
-                                image_group.SIZE = abc.ToString() + " GB";
+                                float size = hpf.ContentLength / 1073741824f;
+                                image_group.SIZE = size.ToString() + " GB";
                             }
                             else if ((hpf.ContentLength) > 1024 * 1024)
                             {
-                                float abc = hpf.ContentLength / 1048576f;
-                                image_group.SIZE = abc.ToString() + " MB";
+                                float size = hpf.ContentLength / 1048576f;
+                                image_group.SIZE = size.ToString() + " MB";
                             }
                             else if ((hpf.ContentLength) > 1024)
                             {
-                                float abc = hpf.ContentLength / 1024f;
-                                image_group.SIZE = abc.ToString() + " KB";
+                                float size = hpf.ContentLength / 1024f;
+                                image_group.SIZE = size.ToString() + " KB";
                             }
 
                             image_group.ID_ForeignKey_SanPham = txt_id;
@@ -534,7 +534,7 @@ namespace Project_Website.Controllers
                         var hpf = this.Request.Files[file];
                         if (hpf != null && hpf.ContentLength > 0 && l.La_File_Anh(hpf.FileName))
                         {
-                            var tieldPath = Server.MapPath("~/File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/");
+                            var folderPath = Server.MapPath("~/File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/");
 
                             // Add upload hinh anh
 
@@ -556,7 +556,7 @@ namespace Project_Website.Controllers
 
                             var path = "";
                             // Ghi đè bằng đường dẫn vật lý và đường dẫn File
-                            path = Path.Combine(tieldPath, physicalPath);
+                            path = Path.Combine(folderPath, physicalPath);
                             //Move to Physical Path
                             hpf.SaveAs(path);
 
@@ -571,18 +571,18 @@ namespace Project_Website.Controllers
                             image_group.All_File = path_file.ToString();
                             if ((hpf.ContentLength) > 1073741824)
                             {
-                                float abc = hpf.ContentLength / 1073741824f;
-                                image_group.SIZE = abc.ToString() + " GB";
+                                float size = hpf.ContentLength / 1073741824f;
+                                image_group.SIZE = size.ToString() + " GB";
                             }
                             else if ((hpf.ContentLength) > 1024 * 1024)
                             {
-                                float abc = hpf.ContentLength / 1048576f;
-                                image_group.SIZE = abc.ToString() + " MB";
+                                float size = hpf.ContentLength / 1048576f;
+                                image_group.SIZE = size.ToString() + " MB";
                             }
                             else if ((hpf.ContentLength) > 1024)
                             {
-                                float abc = hpf.ContentLength / 1024f;
-                                image_group.SIZE = abc.ToString() + " KB";
+                                float size = hpf.ContentLength / 1024f;
+                                image_group.SIZE = size.ToString() + " KB";
                             }
 
                             image_group.ID_ForeignKey_SanPham = txt_id;
@@ -811,7 +811,7 @@ namespace Project_Website.Controllers
         {
             string html = "";
 
-            var product_list = _DBContext.San_Phams.Where(i => i.ID == id && i.Tinh_trang_xoa == false).FirstOrDefault();
+            var san_pham = _DBContext.San_Phams.Where(i => i.ID == id && i.Tinh_trang_xoa == false).FirstOrDefault();
 
             var list_color = _DBContext.Mau_San_Phams.Where(lc => lc.Tinh_trang_xoa == false && lc.ID_ForeignKey_SanPham == id).OrderBy(lc => lc.ID).ToList();
 
@@ -837,18 +837,18 @@ namespace Project_Website.Controllers
             html += "</div>";
             //Content in
             html += "<div class=\"right_view_product\">";
-            html += "<h2>" + HttpUtility.HtmlEncode(product_list.Ten) + "</h2>";
-            if (product_list.Don_gia == 0 && product_list.Tinh_trang_hang == 2)
+            html += "<h2>" + HttpUtility.HtmlEncode(san_pham.Ten) + "</h2>";
+            if (san_pham.Don_gia == 0 && san_pham.Tinh_trang_hang == 2)
             {
                 html += "<span class=\"prince\">Out of stock</span>";
             }
-            if (product_list.Don_gia == 0 && product_list.Tinh_trang_hang == 1)
+            if (san_pham.Don_gia == 0 && san_pham.Tinh_trang_hang == 1)
             {
                 html += "<span class=\"prince\">Price: Contact</span>";
             }
-            if (product_list.Don_gia > 0)
+            if (san_pham.Don_gia > 0)
             {
-                html += "<span class=\"prince\">Price: " + string.Format("{0:0,000}", product_list.Don_gia) + "</span>";
+                html += "<span class=\"prince\">Price: " + string.Format("{0:0,000}", san_pham.Don_gia) + "</span>";
             }
 
             html += "<hr></hr>";
@@ -889,11 +889,11 @@ namespace Project_Website.Controllers
             html += "</button>";
 
             html += "<div class=\"content_right_view_product\">";
-            html += product_list.Noi_dung;
+            html += san_pham.Noi_dung;
             html += "</div>";
             //Kết thúc Thẻ
             html += "<div class=\"see_full\">";
-            html += "<a href=\"" + Setting.Name_Website() + "/shop/" + Menu.Menu_Catalog_SanPham(id) + "/" + product_list.Slug + "\">See Full Details</a>";
+            html += "<a href=\"" + Setting.Name_Website() + "/shop/" + Menu.Menu_Catalog_SanPham(id) + "/" + san_pham.Slug + "\">See Full Details</a>";
             html += "</div>";
             html += "</div>";
             html += " </div>";

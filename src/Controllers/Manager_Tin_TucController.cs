@@ -39,16 +39,16 @@ namespace Project_Website.Controllers
             {
                 int num = Int32.Parse(lastID.Remove(0, prefixID.Length)) + 1;
                 int lengthNum = lastID.Length - prefixID.Length;
-                string temp = "";
+                string zero = "";
                 for (int i = 1; i <= lengthNum; i++)
                 {
                     if (num < Math.Pow(10, i))
                     {
                         for (int j = 1; j <= lengthNum - i; i++)
                         {
-                            temp += "0";
+                            zero += "0";
                         }
-                        return prefixID + temp + num;
+                        return prefixID + zero + num;
                     }
                 }
                 return prefixID + num;
@@ -56,9 +56,9 @@ namespace Project_Website.Controllers
         }
         public string Tao_Ma_TT()
         {
-            string str = GetLastID();
-            string MaSP = NextID(str, "TT");
-            return MaSP;
+            string lastID = GetLastID();
+            string nextID = NextID(lastID, "TT");
+            return nextID;
         }
         #endregion
         
@@ -424,7 +424,7 @@ namespace Project_Website.Controllers
                         HttpPostedFileBase hpfb = Request.Files[hpf];
                         if (hpfb != null && hpfb.ContentLength > 0 && l.La_File_Anh(hpfb.FileName))
                         {
-                            string savedFileName = Server.MapPath("~/File/Manager/Lookbook/" + id + "/");
+                            string folderPath = Server.MapPath("~/File/Manager/Lookbook/" + id + "/");
 
                             string tenfile = "";
                             tenfile = Path.GetFileNameWithoutExtension(Path.GetFileName(hpfb.FileName));
@@ -434,9 +434,9 @@ namespace Project_Website.Controllers
                             string strDateTime = DateTime.Now.ToString("ddMMyyyyhhmmss");
                             string strTicks = DateTime.Now.Ticks.ToString();
                             string Extension = Path.GetExtension(Path.GetFileName(hpfb.FileName));
-                            string isvalidFile2 = Server.MapPath("~/File/Manager/Lookbook/" + id + "/" + strDateTime + "_" + byte_leng + "_" + strTicks + Extension);
+                            string physicalPath = Server.MapPath("~/File/Manager/Lookbook/" + id + "/" + strDateTime + "_" + byte_leng + "_" + strTicks + Extension);
                             string newFileName1 = "";
-                            newFileName1 = Path.Combine(savedFileName, isvalidFile2);
+                            newFileName1 = Path.Combine(folderPath, physicalPath);
                             hpfb.SaveAs(newFileName1);
 
                             string newFileName1_main = "";
@@ -482,7 +482,7 @@ namespace Project_Website.Controllers
                         HttpPostedFileBase hpfb = Request.Files[hpf];
                         if (hpfb != null && hpfb.ContentLength > 0 && l.La_File_Anh(hpfb.FileName))
                         {
-                            string savedFileName = Server.MapPath("~/File/Manager/Lookbook/" + id + "/");
+                            string folderPath = Server.MapPath("~/File/Manager/Lookbook/" + id + "/");
 
                             string tenfile = "";
                             tenfile = Path.GetFileNameWithoutExtension(Path.GetFileName(hpfb.FileName));
@@ -492,9 +492,9 @@ namespace Project_Website.Controllers
                             string strDateTime = DateTime.Now.ToString("ddMMyyyyhhmmss");
                             string strTicks = DateTime.Now.Ticks.ToString();
                             string Extension = Path.GetExtension(Path.GetFileName(hpfb.FileName));
-                            string isvalidFile2 = Server.MapPath("~/File/Manager/Lookbook/" + id + "/" + strDateTime + "_" + byte_leng + "_" + strTicks + Extension);
+                            string physicalPath = Server.MapPath("~/File/Manager/Lookbook/" + id + "/" + strDateTime + "_" + byte_leng + "_" + strTicks + Extension);
                             string newFileName1 = "";
-                            newFileName1 = Path.Combine(savedFileName, isvalidFile2);
+                            newFileName1 = Path.Combine(folderPath, physicalPath);
                             hpfb.SaveAs(newFileName1);
 
                             string newFileName1_main = "";

@@ -36,14 +36,14 @@ namespace Project_Website.Controllers
             else
             {
                 int NewID = int.Parse(lastID.Remove(0, prefixID.Length)) + 1;      //"TN00001" -> "00001" -> remove 1st prefix characters "TN" -> 1 -> sum = 2    
-                int temp = lastID.Length - prefixID.Length;
+                int numLength = lastID.Length - prefixID.Length;
 
                 string zero = "";
-                for (int i = 1; i <= temp; i++)
+                for (int i = 1; i <= numLength; i++)
                 {
                     if (NewID < Math.Pow(10, i))
                     {
-                        for (int j = 1; j <= temp - i; i++)
+                        for (int j = 1; j <= numLength - i; i++)
                         {
                             zero = "0" + zero;
                         }

@@ -18,7 +18,6 @@ namespace Project_Website.Helper
             using SystemDBContext db = new SystemDBContext();
             string _html = "";
             _html += "<ul class=\"nav navbar-nav verticalmenu\">";
-            string name_meu_cap = "";
             // Only live top-level categories (ID_menu_cap 0) in menu position 1 become dropdown
             // heads, in ID order, so the public menu always starts from the Shop tree.
             List<Danh_Muc> list = db.Danh_Mucs.Where(dm => dm.Tinh_trang_xoa == false && dm.Vi_tri_menu == 1 && dm.ID_menu_cap == 0).OrderBy(dm => dm.ID).ToList();
@@ -67,20 +66,20 @@ namespace Project_Website.Helper
         {
             string _html = "";
             _html += "<ul class=\"tree_menu\">";
-            string name_meu_cap = "";
+            string name_menu_cap = "";
             // Menu position 1 is listed under "Shop" and position 2 under "Blog". Each branch
             // starts from the root level (parent 0).
             for (int i = 1; i <= 2; i++)
             {
                 if (i == 1)
                 {
-                    name_meu_cap = "Shop";
+                    name_menu_cap = "Shop";
                 }
                 if (i == 2)
                 {
-                    name_meu_cap = "Blog";
+                    name_menu_cap = "Blog";
                 }
-                _html += "<li><a href=\"#\">" + name_meu_cap + "</a>";
+                _html += "<li><a href=\"#\">" + name_menu_cap + "</a>";
                 _html += List_Tree_Danh_Muc(0, i);
             }
             _html += "</li></ul>";
@@ -285,7 +284,7 @@ namespace Project_Website.Helper
         public static string Edit_Menu_SanPham(int parent = 0, int id = 0, int id_post = 0)
         {
             using SystemDBContext db = new SystemDBContext();
-            var paper = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id_post).FirstOrDefault();
+            var san_pham = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id_post).FirstOrDefault();
             var list_danh_mucs = db.Danh_Mucs.Where(dm => dm.Tinh_trang_xoa == false && dm.Vi_tri_menu == id).ToList();
             string _html = "";
            
@@ -295,9 +294,9 @@ namespace Project_Website.Helper
                 if (data.ID_menu_cap == parent)
                 {
                     var ch = "";
-                    // Unlike the post tree, the product must exist, because paper is used without
+                    // Unlike the post tree, the product must exist, because san_pham is used without
                     // a null check.
-                    var Catalog = paper.Code.Split(',');
+                    var Catalog = san_pham.Code.Split(',');
                     foreach (var i in Catalog)
                     {
                         if (i == data.Code)
@@ -318,13 +317,13 @@ namespace Project_Website.Helper
         public static string Name_Menu_Catalog_SanPham(int id)
         {
             using SystemDBContext db = new SystemDBContext();
-            var paper = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
+            var san_pham = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
             string _html = "";
             var Catalogs = (from mn in db.Danh_Mucs
                             select mn).ToList();
             // Same rule as the post lookups: the product must exist, and the Ten_vn of the last
             // code that matches any category is returned.
-            var Catalog = paper.Code.Split(',');
+            var Catalog = san_pham.Code.Split(',');
             foreach (var i in Catalog)
             {
                 foreach (var mn in Catalogs)
@@ -342,11 +341,11 @@ namespace Project_Website.Helper
         public static string Menu_Catalog_SanPham(int id)
         {
             using SystemDBContext db = new SystemDBContext();
-            var paper = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
+            var san_pham = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
             string _html = "";
             var Catalogs = (from mn in db.Danh_Mucs
                             select mn).ToList();
-            var Catalog = paper.Code.Split(',');
+            var Catalog = san_pham.Code.Split(',');
             foreach (var i in Catalog)
             {
                 foreach (var mn in Catalogs)
@@ -364,11 +363,11 @@ namespace Project_Website.Helper
         public static string Menu_SanPham(int id)
         {
             using SystemDBContext db = new SystemDBContext();
-            var paper = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
+            var san_pham = db.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == id).FirstOrDefault();
             string _html = "";
             var Catalogs = (from mn in db.Danh_Mucs
                             select mn).ToList();
-            var Catalog = paper.Code.Split(',');
+            var Catalog = san_pham.Code.Split(',');
             foreach (var i in Catalog)
             {
                 foreach (var mn in Catalogs)

@@ -17,13 +17,13 @@ namespace Project_Website.Models
         public List<SelectListItem> Select_Khuvuc()
         {
             var _listKV = _DBContext.Menu_Khu_Vucs.Where(i => i.Tinh_trang_xoa == false);
-                List<SelectListItem> a = new List<SelectListItem>();
-                a.Add(new SelectListItem { Text = "-- Chọn khu vực --", Value = "0", Selected = true });
+                List<SelectListItem> list = new List<SelectListItem>();
+                list.Add(new SelectListItem { Text = "-- Chọn khu vực --", Value = "0", Selected = true });
                 foreach (var i in _listKV)
                 {
-                    a.Add(new SelectListItem { Text = i.Ten , Value = i.ID.ToString() });
+                    list.Add(new SelectListItem { Text = i.Ten , Value = i.ID.ToString() });
                 }
-            return a;
+            return list;
         }
         public string link()
         {
