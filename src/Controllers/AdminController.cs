@@ -181,7 +181,7 @@ namespace Project_Website.Controllers
             // found, so FirstOrDefault below returns a row.
             if (ModelState.IsValid)
             {
-                string taikhoan = frm["txt_taikhoan"].ToString();
+                string taikhoan = frm["txt_taikhoan"];
                 string matkhau = l.EncryptText(frm["txt_matkhau"],true);
                 var quan_tri = (from i in _DBContext.Quan_Tris where i.Email == taikhoan && i.Password == matkhau select i).FirstOrDefault();
                 string id_user = quan_tri.ID.ToString();

@@ -44,7 +44,7 @@ namespace Project_Website.Controllers
 					}
                     
 					//hiển thị giỏ hàng
-					double thanhtien = (double)sp.Don_gia * (double)item.So_Luong;
+					double thanhtien = sp.Don_gia * item.So_Luong;
 					hienthi_cart += "<tr>";
 
                     hienthi_cart += "<td style=\"width: 70px;\" class=\"image\"><a href=\"" + Setting.Name_Website() + "/shop/" + Menu.Menu_Catalog_SanPham(sp.ID) + "/" + sp.Slug + "\">" + "<img width=\"70px\" src=\"" + Setting.Name_Website() + "/" + sp.Anh_dai_dien + "\"></a>" + " </td>";
@@ -76,7 +76,6 @@ namespace Project_Website.Controllers
         [HttpPost]
         public JsonResult AddToCart(int ID, int So_Luong)
         {
-            Cart cart = new Cart();
             var rs = new { result = 1, message = "Fail" };
             var sp = _DBContext.San_Phams.FirstOrDefault(x => x.ID == ID);
             if (sp != null)
@@ -150,20 +149,18 @@ namespace Project_Website.Controllers
 		public ActionResult View_Cart_Express()
 		{
 			string hienthi_cart = "";
-			double tongTien = 0;
+			double tong_sl = 0;
 
 			CartModel cart = new CartModel();
 			cart.Cart = (Cart)Session["Cart"];
 			if (cart != null && cart.Cart != null)
 			{
-				double tong_sl = cart.Cart.ListItem.Count();
 				foreach (var item in cart.Cart.ListItem)
 				{
-					San_Pham sp = _DBContext.San_Phams.Where(i => i.Tinh_trang_xoa == false && i.ID == item.ID).FirstOrDefault();
-					tongTien += item.So_Luong;
+					tong_sl += item.So_Luong;
 				}
 			}
-			var result = new { a = hienthi_cart, b = tongTien, c = "Cập nhập" };
+			var result = new { a = hienthi_cart, b = tong_sl, c = "Cập nhập" };
 			return Json(result);
 		}
 

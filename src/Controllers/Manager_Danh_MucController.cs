@@ -22,8 +22,7 @@ namespace Project_Website.Controllers
             using SqlConnection myConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
             myConnection.Open();
             using SqlCommand myCommand = new SqlCommand("select top 1 Code from Danh_Mucs order by Code desc", myConnection);
-            String maID = (String)myCommand.ExecuteScalar();
-            return (maID);
+            return (String)myCommand.ExecuteScalar();
         }
         public string NextID(String lastID, String prefixID)
         {
@@ -61,9 +60,7 @@ namespace Project_Website.Controllers
         [HttpPost]
         public ActionResult Laydm_theoloai(int id_vitri,int id_menu_cap)
         {
-            string whatWeWant = Project_Website.Helper.Menu.Tree_Combo_Danh_Muc(0,id_vitri,id_menu_cap);
-            var a = new { data = whatWeWant };
-            return Json(a);
+            return Json(new { data = Project_Website.Helper.Menu.Tree_Combo_Danh_Muc(0,id_vitri,id_menu_cap) });
         }
         public ActionResult Index(int? page)
         {

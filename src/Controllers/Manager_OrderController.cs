@@ -77,10 +77,7 @@ namespace Project_Website.Controllers
 					 .Where(qt => qt.Tinh_trang_xoa == false && qt.ID == ID_User)
 					 .FirstOrDefault();
 
-          string nguoiDoc = "";
-          string[] nguoidocArr=null;
-
-          nguoidocArr = order.Nguoi_doc.Split(',');
+          string[] nguoidocArr = order.Nguoi_doc.Split(',');
           foreach (string item_nd in nguoidocArr)
           {
               if (item_nd == user.Code)
@@ -89,8 +86,7 @@ namespace Project_Website.Controllers
               }
           }
 
-          nguoiDoc = order.Nguoi_doc + user.Code + ",";
-          order.Nguoi_doc = nguoiDoc;
+          order.Nguoi_doc = order.Nguoi_doc + user.Code + ",";
 
           UpdateModel(order);
           _DBContext.SaveChanges();

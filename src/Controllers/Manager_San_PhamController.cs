@@ -22,8 +22,7 @@ namespace Project_Website.Controllers
             using System.Data.SqlClient.SqlConnection con = new System.Data.SqlClient.SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["SystemDBContext"].ConnectionString);
             con.Open();
             using System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select top 1 Code from San_Phams order by Code desc", con);
-            object lastID = cmd.ExecuteScalar();
-            return (string)lastID;
+            return (string)cmd.ExecuteScalar();
         }
         public string NextID(string lastID, string prefixID)
         {
@@ -62,9 +61,7 @@ namespace Project_Website.Controllers
         {
             var list_sp = _DBContext.San_Phams.Where(k => k.Tinh_trang_xoa == false);
 
-            JsonResult json = Json(new SelectList(list_sp.ToArray(), "ID", "Ten"), JsonRequestBehavior.AllowGet);
-
-            return json;
+            return Json(new SelectList(list_sp.ToArray(), "ID", "Ten"), JsonRequestBehavior.AllowGet);
         }
         [HttpPost]
         public ActionResult Search(string title)
@@ -120,9 +117,7 @@ namespace Project_Website.Controllers
                 table = table,
                 status = "Cập nhập"
             };
-            JsonResult jo = Json(json);
-
-            return jo;
+            return Json(json);
         }
         public ActionResult Index(int? page)
         {
@@ -237,8 +232,6 @@ namespace Project_Website.Controllers
             {
                 return HttpNotFound();
             }
-
-            var list_coutry_level1 = _DBContext.Danh_Mucs.Where(dm => dm.Tinh_trang_xoa == false && dm.Vi_tri_menu == 1).ToList();
 
             var list_mau = _DBContext.Mau_San_Phams.Where(color => color.Tinh_trang_xoa == false && color.ID_ForeignKey_SanPham == id).ToList();
 
@@ -461,9 +454,7 @@ namespace Project_Website.Controllers
 
                             // Add upload hinh anh
 
-                            var fileNameWithoutExtension = "";
-
-                            fileNameWithoutExtension = Path.GetFileNameWithoutExtension(Path.GetFileName(hpf.FileName));
+                            var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(Path.GetFileName(hpf.FileName));
                             double total = SessionUser.Length;
                             // Lấy tổng độ dài của file và độ dài của file upload
                             total += hpf.ContentLength;
@@ -477,21 +468,16 @@ namespace Project_Website.Controllers
 
                             string physicalPath = Server.MapPath("~/File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/" + date_bd + "_" + total + "_" + random + extension);
 
-                            var path = "";
                             // Ghi đè bằng đường dẫn vật lý và đường dẫn File
-                            path = Path.Combine(folderPath, physicalPath);
+                            var path = Path.Combine(folderPath, physicalPath);
                             //Move to Physical Path
                             hpf.SaveAs(path);
-
-                            string name_image = "";
-
-                            name_image = date_bd + "_" + total + "_" + random + extension;
 
                             image_group.NAME = fileNameWithoutExtension;
                             //Lưu đường dẫn vào CSDL
                             var path_file = "File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/" + date_bd + "_" + total + "_" + random + extension;
 
-                            image_group.All_File = path_file.ToString();
+                            image_group.All_File = path_file;
                             if ((hpf.ContentLength) > 1073741824)
                             {
                                 float size = hpf.ContentLength / 1073741824f;
@@ -538,9 +524,7 @@ namespace Project_Website.Controllers
 
                             // Add upload hinh anh
 
-                            var fileNameWithoutExtension = "";
-
-                            fileNameWithoutExtension = Path.GetFileNameWithoutExtension(Path.GetFileName(hpf.FileName));
+                            var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(Path.GetFileName(hpf.FileName));
                             double total = SessionUser.Length;
                             // Lấy tổng độ dài của file và độ dài của file upload
                             total += hpf.ContentLength;
@@ -554,21 +538,16 @@ namespace Project_Website.Controllers
 
                             string physicalPath = Server.MapPath("~/File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/" + date_bd + "_" + total + "_" + random + extension);
 
-                            var path = "";
                             // Ghi đè bằng đường dẫn vật lý và đường dẫn File
-                            path = Path.Combine(folderPath, physicalPath);
+                            var path = Path.Combine(folderPath, physicalPath);
                             //Move to Physical Path
                             hpf.SaveAs(path);
-
-                            string name_image = "";
-
-                            name_image = date_bd + "_" + total + "_" + random + extension;
 
                             image_group.NAME = fileNameWithoutExtension;
                             //Lưu đường dẫn vào CSDL
                             var path_file = "File/Manager/Shop/" + txt_code_folder + "/Album/" + txt_mamau + "/" + date_bd + "_" + total + "_" + random + extension;
 
-                            image_group.All_File = path_file.ToString();
+                            image_group.All_File = path_file;
                             if ((hpf.ContentLength) > 1073741824)
                             {
                                 float size = hpf.ContentLength / 1073741824f;
@@ -603,7 +582,7 @@ namespace Project_Website.Controllers
                         }
                     }
                 }
-                return Content("{\"name\":\"" + r[0].NAME + "\",\"type\":\"" + r[0].TYPE + "\",\"size\":\"" + r[0].SIZE.ToString() + "\"}", "application/json");
+                return Content("{\"name\":\"" + r[0].NAME + "\",\"type\":\"" + r[0].TYPE + "\",\"size\":\"" + r[0].SIZE + "\"}", "application/json");
             }
             catch (Exception ex)
             {
@@ -903,9 +882,7 @@ namespace Project_Website.Controllers
                 status = "Cập nhập"
             };
 
-            JsonResult jo = Json(json);
-
-            return jo;
+            return Json(json);
 
         }
 
@@ -932,9 +909,7 @@ namespace Project_Website.Controllers
                 status = "Cập nhập"
             };
 
-            JsonResult jo = Json(json);
-
-            return jo;
+            return Json(json);
         }
 
         protected override void Dispose(bool disposing)

@@ -97,7 +97,7 @@ namespace Project_Website.Controllers
                 DataResponse = s,
                 AccessResponse = "Cập nhập"
             };
-            return Json(content); ;
+            return Json(content);
         }
         #endregion
 
@@ -420,14 +420,12 @@ namespace Project_Website.Controllers
 
                     foreach (string file in Request.Files)
                     {
-                        string hpf = file;
-                        HttpPostedFileBase hpfb = Request.Files[hpf];
+                        HttpPostedFileBase hpfb = Request.Files[file];
                         if (hpfb != null && hpfb.ContentLength > 0 && l.La_File_Anh(hpfb.FileName))
                         {
                             string folderPath = Server.MapPath("~/File/Manager/Lookbook/" + id + "/");
 
-                            string tenfile = "";
-                            tenfile = Path.GetFileNameWithoutExtension(Path.GetFileName(hpfb.FileName));
+                            string tenfile = Path.GetFileNameWithoutExtension(Path.GetFileName(hpfb.FileName));
                             double byte_leng = idmember.Length;
                             byte_leng = byte_leng + hpfb.ContentLength;
 
@@ -435,15 +433,12 @@ namespace Project_Website.Controllers
                             string strTicks = DateTime.Now.Ticks.ToString();
                             string Extension = Path.GetExtension(Path.GetFileName(hpfb.FileName));
                             string physicalPath = Server.MapPath("~/File/Manager/Lookbook/" + id + "/" + strDateTime + "_" + byte_leng + "_" + strTicks + Extension);
-                            string newFileName1 = "";
-                            newFileName1 = Path.Combine(folderPath, physicalPath);
-                            hpfb.SaveAs(newFileName1);
+                            string path = Path.Combine(folderPath, physicalPath);
+                            hpfb.SaveAs(path);
 
-                            string newFileName1_main = "";
-                            newFileName1_main = strDateTime + "_" + byte_leng + "_" + strTicks + Extension;
                             obj_file_up.NAME = tenfile;
                             string tenfile_main = "File/Manager/Lookbook/" + id + "/" + strDateTime + "_" + byte_leng + "_" + strTicks + Extension;
-                            obj_file_up.All_File = tenfile_main.ToString();
+                            obj_file_up.All_File = tenfile_main;
                             if (hpfb.ContentLength > (1024 * 1024 * 1024))
                             {
                                 float fgb = hpfb.ContentLength / 1073741824f;
@@ -478,14 +473,12 @@ namespace Project_Website.Controllers
                 {
                     foreach (string file in Request.Files)
                     {
-                        string hpf = file;
-                        HttpPostedFileBase hpfb = Request.Files[hpf];
+                        HttpPostedFileBase hpfb = Request.Files[file];
                         if (hpfb != null && hpfb.ContentLength > 0 && l.La_File_Anh(hpfb.FileName))
                         {
                             string folderPath = Server.MapPath("~/File/Manager/Lookbook/" + id + "/");
 
-                            string tenfile = "";
-                            tenfile = Path.GetFileNameWithoutExtension(Path.GetFileName(hpfb.FileName));
+                            string tenfile = Path.GetFileNameWithoutExtension(Path.GetFileName(hpfb.FileName));
                             double byte_leng = idmember.Length;
                             byte_leng = byte_leng + hpfb.ContentLength;
 
@@ -493,15 +486,12 @@ namespace Project_Website.Controllers
                             string strTicks = DateTime.Now.Ticks.ToString();
                             string Extension = Path.GetExtension(Path.GetFileName(hpfb.FileName));
                             string physicalPath = Server.MapPath("~/File/Manager/Lookbook/" + id + "/" + strDateTime + "_" + byte_leng + "_" + strTicks + Extension);
-                            string newFileName1 = "";
-                            newFileName1 = Path.Combine(folderPath, physicalPath);
-                            hpfb.SaveAs(newFileName1);
+                            string path = Path.Combine(folderPath, physicalPath);
+                            hpfb.SaveAs(path);
 
-                            string newFileName1_main = "";
-                            newFileName1_main = strDateTime + "_" + byte_leng + "_" + strTicks + Extension;
                             obj_file_up.NAME = tenfile;
                             string tenfile_main = "File/Manager/Lookbook/" + id + "/" + strDateTime + "_" + byte_leng + "_" + strTicks + Extension;
-                            obj_file_up.All_File = tenfile_main.ToString();
+                            obj_file_up.All_File = tenfile_main;
                             if (hpfb.ContentLength > (1024 * 1024 * 1024))
                             {
                                 float fgb = hpfb.ContentLength / 1073741824f;
@@ -532,7 +522,7 @@ namespace Project_Website.Controllers
                         }
                     }
                 }
-                return Content("{\"name\":\"" + resultFiles[0].NAME + "\",\"type\":\"" + resultFiles[0].TYPE + "\",\"size\":\"" + resultFiles[0].SIZE.ToString() + "\"}", "application/json");
+                return Content("{\"name\":\"" + resultFiles[0].NAME + "\",\"type\":\"" + resultFiles[0].TYPE + "\",\"size\":\"" + resultFiles[0].SIZE + "\"}", "application/json");
             }
             catch (Exception e)
             {

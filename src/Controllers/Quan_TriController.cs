@@ -239,9 +239,7 @@ namespace Project_Website.Controllers
                 u.Nghe_Nghiep = frm["txt_input_nghenghiep"];
                 u.Gioi_thieu = frm["txt_input_gioithieu"];
                 u.ID_khu_vuc = frm["select_khuvuc"];
-                string kk = "";
-                kk = Session["TaiKhoan"].ToString();
-                u.Nguoi_tao = kk;
+                u.Nguoi_tao = Session["TaiKhoan"].ToString();
                 u.Tinh_trang_xoa = false;
 
                 UpdateModel(u);

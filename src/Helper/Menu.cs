@@ -398,11 +398,9 @@ namespace Project_Website.Helper
             // Otherwise the product's sizes are checked in the edit form.
             if (id_post == 0 && show==false)
             {
-                sanpham = db.San_Phams.Where(i => i.Tinh_trang_xoa == false).FirstOrDefault();
                 foreach (var data in size)
                 {
-                    var cb = data;
-                    _html += "<span style=\"width: auto;\"><input style=\"width:20px\" type=\"checkbox\" class=\"txt_size\" name=\"txt_size\" value=\"" + HttpUtility.HtmlEncode(cb.Name) + "\"/>" + HttpUtility.HtmlEncode(cb.Name) + "</span>";
+                    _html += "<span style=\"width: auto;\"><input style=\"width:20px\" type=\"checkbox\" class=\"txt_size\" name=\"txt_size\" value=\"" + HttpUtility.HtmlEncode(data.Name) + "\"/>" + HttpUtility.HtmlEncode(data.Name) + "</span>";
                 }
             }
             else
@@ -412,8 +410,6 @@ namespace Project_Website.Helper
                 {
                     foreach (var data in size)
                     {
-                        var cb = data;
-
                         // Show mode needs an existing, live product, because sanpham.Size is split
                         // without a check. Sizes come out in table order, not the order stored on
                         // the product.
@@ -422,10 +418,9 @@ namespace Project_Website.Helper
 
                         foreach (var s in str)
                         {
-                            var item = s;
-                            if (item == cb.Name)
+                            if (s == data.Name)
                             {
-                                _html += "<li><span>" + HttpUtility.HtmlEncode(cb.Name) + "</span></li>";
+                                _html += "<li><span>" + HttpUtility.HtmlEncode(data.Name) + "</span></li>";
                                 break;
                             }
                         }
@@ -435,22 +430,20 @@ namespace Project_Website.Helper
                 {
                     foreach (var data in size)
                     {
-                        var cb = data;
                         var ch="";
                         var str = sanpham.Size.Split(',');
 
                         foreach (var s in str)
                         {
-                            var item=s;
                             // Sizes match by exact, case-sensitive Name. "S, M" leaves " M"
                             // unmatched because parts are not trimmed.
-                            if (item == cb.Name)
+                            if (s == data.Name)
                             {
                                 ch = "checked";
                                 break;
                             }
                         }
-                        _html += "<span style=\"width: auto;\"><input style=\"width:20px\" type=\"checkbox\" " + ch + " class=\"txt_size\" name=\"txt_size\" value=\"" + HttpUtility.HtmlEncode(cb.Name) + "\"/>" + HttpUtility.HtmlEncode(cb.Name) + "</span>";
+                        _html += "<span style=\"width: auto;\"><input style=\"width:20px\" type=\"checkbox\" " + ch + " class=\"txt_size\" name=\"txt_size\" value=\"" + HttpUtility.HtmlEncode(data.Name) + "\"/>" + HttpUtility.HtmlEncode(data.Name) + "</span>";
                     }
                 }
             }
