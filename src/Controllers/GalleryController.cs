@@ -48,7 +48,7 @@ namespace Project_Website.Controllers
                 {
                     if (num < Math.Pow(10, i))
                     {
-                        for (int j = 1; j <= numLength - i; i++)
+                        for (int j = 1; j <= numLength - i; j++)
                         {
                             zero += "0";
                         }

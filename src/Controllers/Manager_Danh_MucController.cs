@@ -39,7 +39,7 @@ namespace Project_Website.Controllers
                 {
                     if (intlastID < Math.Pow(10, i))
                     {
-                        for (int j = 1; j <= intLength - i; i++)
+                        for (int j = 1; j <= intLength - i; j++)
                         {
                             nextID += "0";
                         }

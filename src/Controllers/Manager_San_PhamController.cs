@@ -39,7 +39,7 @@ namespace Project_Website.Controllers
                 {
                     if (next < Math.Pow(10, i))
                     {
-                        for (int j = 1; j <= len - i; i++)
+                        for (int j = 1; j <= len - i; j++)
                         {
                             zero = zero + "0";
                         }

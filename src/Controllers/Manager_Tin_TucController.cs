@@ -44,7 +44,7 @@ namespace Project_Website.Controllers
                 {
                     if (num < Math.Pow(10, i))
                     {
-                        for (int j = 1; j <= lengthNum - i; i++)
+                        for (int j = 1; j <= lengthNum - i; j++)
                         {
                             zero += "0";
                         }

@@ -43,7 +43,7 @@ namespace Project_Website.Controllers
                 {
                     if (NewID < Math.Pow(10, i))
                     {
-                        for (int j = 1; j <= numLength - i; i++)
+                        for (int j = 1; j <= numLength - i; j++)
                         {
                             zero = "0" + zero;
                         }
