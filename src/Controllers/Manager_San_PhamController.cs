@@ -166,16 +166,16 @@ namespace Project_Website.Controllers
 
             if (ModelState.IsValid)
             {
-                string select_images = "";
+                string code_danh_muc = "";
                 foreach (var item in select_item)
                 {
                     if (item == "false")
                     {
-                        select_images = select_images + "";
+                        code_danh_muc = code_danh_muc + "";
                     }
                     else
                     {
-                        select_images = select_images + item + ",";
+                        code_danh_muc = code_danh_muc + item + ",";
                     }
                 }
                 string txt_sizeup = "";
@@ -192,7 +192,7 @@ namespace Project_Website.Controllers
                 }
 
 
-                san_pham.Code = select_images;
+                san_pham.Code = code_danh_muc;
                 san_pham.Anh_dai_dien = frm["Thumbnail_Input"];
                 san_pham.Slug = l.ConvertVNtoEN(frm["title_post"]);
                 san_pham.Ten = frm["title_post"];
@@ -279,16 +279,16 @@ namespace Project_Website.Controllers
 
             if (ModelState.IsValid)
             {
-                string select_images = "";
+                string code_danh_muc = "";
                 foreach (var item in select_item)
                 {
                     if (item == "false")
                     {
-                        select_images = select_images + "";
+                        code_danh_muc = code_danh_muc + "";
                     }
                     else
                     {
-                        select_images = select_images + item + ",";
+                        code_danh_muc = code_danh_muc + item + ",";
                     }
                 }
 
@@ -305,7 +305,7 @@ namespace Project_Website.Controllers
                     }
                 }
 
-                dt.Code = select_images;
+                dt.Code = code_danh_muc;
                 dt.Anh_dai_dien = frm["Thumbnail_Input"];
                 dt.Slug = l.ConvertVNtoEN(frm["txt_slug"]);
                 dt.Ten = frm["title_post"];

@@ -79,12 +79,12 @@ namespace Project_Website.Controllers
             s += "<tbody>";
             foreach (var item in listTT)
             {
-                string p = "";
+                string save_draft = "";
                 if (item.Luu_tam == true) //Kiem tra xem neu la luu tam thi ghi chu
                 {
-                    p = "save_draft";
+                    save_draft = "save_draft";
                 }
-                s += @"<tr class=""" + p + @""">";
+                s += @"<tr class=""" + save_draft + @""">";
                 s += @"<td class=""checkbox_item""><input type=""checkbox"" class=""select_item"" name=""select_item"" value=""" + item.ID + @"""/></td>";
                 s += @"<td class=""center""><a href=""" + Url.Action("Edit", "Manager_Tin_Tuc", new { id = item.ID }) + @""">" + "<img width=\"80\" src=\"" + Helper.Setting.Name_Website() + item.Anh_dai_dien + "\" /></a></td>";
                 s += @"<td class=""center"" style=""text-align:left""><a href=""" + Url.Action("Edit", "Manager_Tin_Tuc", new { id = item.ID }) + @""">" + HttpUtility.HtmlEncode(item.Ten_vn) + "</a></td>";
@@ -145,26 +145,26 @@ namespace Project_Website.Controllers
             }
             if (ModelState.IsValid)
             {
-                string p = "";
+                string code_danh_muc = "";
                 foreach (var menu in check_menu)
                 {
                     if (menu == "false")
-                        p = p + "";
+                        code_danh_muc = code_danh_muc + "";
                     else
-                        p = p + menu + ",";
+                        code_danh_muc = code_danh_muc + menu + ",";
                 }
                 tin_tuc.Anh_dai_dien = frm["Thumbnail_Input"];
                 tin_tuc.Slug_vn = l.ConvertVNtoEN(frm["title_post"]);
                 tin_tuc.Ten_vn = frm["title_post"];
                 tin_tuc.Noi_dung_vn = frm["editor_post_main"];
-                tin_tuc.Code = p;
+                tin_tuc.Code = code_danh_muc;
                 tin_tuc.Mo_ta_vn = frm["txt_mota"];
                 tin_tuc.Mo_ta_en = frm["txt_mota"];
-                string str = "";
+                string nguoi_tao = "";
                 if (Session["TaiKhoan"] != null)
-                    str = Session["TaiKhoan"].ToString();
+                    nguoi_tao = Session["TaiKhoan"].ToString();
                 tin_tuc.Loai_tin = 0;
-                tin_tuc.Nguoi_tao = str;
+                tin_tuc.Nguoi_tao = nguoi_tao;
                 tin_tuc.Ngay_tao = DateTime.Now;
                 tin_tuc.Tinh_trang_xoa = false;
                 tin_tuc.Luu_tam = Luu_tam;
@@ -210,26 +210,26 @@ namespace Project_Website.Controllers
             Tin_Tuc tin_tuc = _DBContext.Tin_Tucs.First(o => o.ID == id);
             if (ModelState.IsValid)
             {
-                string p = "";
+                string code_danh_muc = "";
                 foreach (var menu in check_menu)
                 {
                     if (menu == "false")
-                        p = p + "";
+                        code_danh_muc = code_danh_muc + "";
                     else
-                        p = p + menu + ",";
+                        code_danh_muc = code_danh_muc + menu + ",";
                 }
                 tin_tuc.Anh_dai_dien = frm["Thumbnail_Input"];
                 tin_tuc.Slug_vn = l.ConvertVNtoEN(frm["slug_post"]);
                 tin_tuc.Ten_vn = frm["title_post"];
                 tin_tuc.Noi_dung_vn = frm["editor_post_main"];
-                tin_tuc.Code = p;
+                tin_tuc.Code = code_danh_muc;
                 tin_tuc.Mo_ta_vn = frm["txt_mota"];
                 tin_tuc.Mo_ta_en = frm["txt_mota"];
-                string str = "";
+                string nguoi_tao = "";
                 if (Session["TaiKhoan"] != null)
-                    str = Session["TaiKhoan"].ToString();
+                    nguoi_tao = Session["TaiKhoan"].ToString();
                 tin_tuc.Loai_tin = 0;
-                tin_tuc.Nguoi_tao = str;
+                tin_tuc.Nguoi_tao = nguoi_tao;
                 tin_tuc.Ngay_tao = DateTime.Parse(frm["txt_ngaytao"]);
                 tin_tuc.Tinh_trang_xoa = false;
                 tin_tuc.Luu_tam = Luu_tam;
@@ -279,28 +279,28 @@ namespace Project_Website.Controllers
             }
             var sanphamlienquan = new San_Pham_Lien_Quan();
             string html = "";
-            string str = "";
+            string status = "";
             sanphamlienquan.ID_San_Pham = ID;
             sanphamlienquan.ID_Lien_Quan = IDSPLQ;
 
             var SP_LQ = _DBContext.San_Pham_Lien_Quans.Where(sp => sp.Tinh_trang_xoa == false && sp.ID_San_Pham == ID && sp.ID_Lien_Quan == IDSPLQ).ToList();
             if (SP_LQ.Count() > 0)
             {
-                str = "Error";
+                status = "Error";
             }
             else
             {
-                string p = "";
+                string nguoi_tao = "";
                 if (Session["TaiKhoan"] != null)
-                    p = Session["TaiKhoan"].ToString();
+                    nguoi_tao = Session["TaiKhoan"].ToString();
 
                 sanphamlienquan.PhanLoai = 2;
-                sanphamlienquan.Nguoi_tao = p;
+                sanphamlienquan.Nguoi_tao = nguoi_tao;
                 sanphamlienquan.Ngay_tao = DateTime.Now;
                 sanphamlienquan.Tinh_trang_xoa = false;
                 _DBContext.San_Pham_Lien_Quans.Add(sanphamlienquan);
                 _DBContext.SaveChanges();
-                str = "Success";
+                status = "Success";
             }
 
 
@@ -325,7 +325,7 @@ namespace Project_Website.Controllers
             var content = new
             {
                 DataResponse = html,
-                AccessResponse = str
+                AccessResponse = status
             };
             return Json(content);
         }
